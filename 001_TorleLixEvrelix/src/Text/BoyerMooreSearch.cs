@@ -43,7 +43,9 @@ namespace TorleLix.Evrelix.Text
             if (string.IsNullOrEmpty(text)) throw new ArgumentException("text is null or empty.");
             if (string.IsNullOrEmpty(pattern)) throw new ArgumentException("pattern is null or empty.");
 
-            _pattern = pattern;
+            // A case-insensitive search keeps the pattern in one case, so that the shift tables of
+            // 'A' and 'a' agree.
+            _pattern = caseSensitive ? pattern : pattern.ToLowerInvariant();
             _text = text;
 
             // pre-process the pattern - here we create the bad-character rule shift table 
@@ -120,9 +122,8 @@ namespace TorleLix.Evrelix.Text
                 Dictionary<char, int[]> shiftTable = new Dictionary<char, int[]>();
                 foreach (var item in _shiftTable)
                 {
-                    // Two pattern characters can share a case form, for example 'a' and 'A'. The
-                    // first one enumerated wins, and the duplicate is skipped so that Add does not
-                    // throw.
+                    // The pattern is lower case here, so a key only repeats when a character has
+                    // no other case form; the duplicate is skipped so that Add does not throw.
                     if (!shiftTable.ContainsKey(char.ToLowerInvariant(item.Key)))
                         shiftTable.Add(char.ToLowerInvariant(item.Key), _shiftTable[item.Key]);
                     if (!shiftTable.ContainsKey(char.ToUpperInvariant(item.Key)))

@@ -584,7 +584,7 @@ namespace TorleLix.Evrelix.Text
             // and the index is about 7.47. The value goes through double, so precision beyond
             // double is lost.
             _smogIndex = Decimal.Multiply(_smogComplexWords, Decimal.Divide(30, _sentenceCount));
-            _smogIndex = (Decimal)Math.Sqrt((Double)_smogIndex);
+            _smogIndex = (Decimal)System.Math.Sqrt((Double)_smogIndex);
             _smogIndex = Decimal.Add(_smogIndex, 3);
         }
 

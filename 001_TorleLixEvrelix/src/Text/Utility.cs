@@ -853,7 +853,7 @@ namespace TorleLix.Evrelix.Text
                         }
                     }
                 }
-                else
+                else if (query.Length == 1)
                 {
                     // Perfect match
 
@@ -865,9 +865,9 @@ namespace TorleLix.Evrelix.Text
 
                 // The bound check keeps the start index passed to IndexOf within the buffer. The
                 // search resumes query.Length characters past the candidate whether or not it
-                // matched. For example, "a--b--" with query "--" in Prefix mode replaces two
+                // matched. For example, "a--b--" with query "--" in Prefix or Any mode replaces two
                 // occurrences, giving "a  b  ".
-                if ((FindCharSymbolsLocation.Prefix == find) && ((pos + query.Length) <= buffer.Length))
+                if ((FindCharSymbolsLocation.Suffix != find) && ((pos + query.Length) <= buffer.Length))
                 {
                     // Find from the start of the buffer.
                     pos = Array.IndexOf<char>(buffer, query[0], pos + query.Length);
