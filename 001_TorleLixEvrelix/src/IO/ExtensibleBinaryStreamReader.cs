@@ -89,6 +89,7 @@ namespace TorleLix.Evrelix.IO
         private Byte[] _dataBuffer = new Byte[24];
         private Int32 _chunkLengthRead = -1;
         private Int32 _dataLength = 0;
+        private Int64 _dataPosition = 0;
         private ExtensibleBinaryStreamData _dataType = ExtensibleBinaryStreamData.Empty;
         private Int32 _depth = 0;
         private Int32 _elementId = 0;
@@ -143,9 +144,11 @@ namespace TorleLix.Evrelix.IO
 
             try
             {
+                // Skip what is left of the current value, whether or not part of it was read.
                 if ( _dataLength > 0 )
                 {
-                    _inputStream.Seek(_dataLength, SeekOrigin.Current);
+                    _chunkLengthRead = -1;
+                    _inputStream.Seek(_dataPosition + _dataLength, SeekOrigin.Begin);
                 }
                 
                 Boolean result = false;
@@ -184,9 +187,11 @@ namespace TorleLix.Evrelix.IO
 
             try
             {
+                // Skip what is left of the current value, whether or not part of it was read.
                 if ( _dataLength > 0 )
                 {
-                    _inputStream.Seek(_dataLength, SeekOrigin.Current);
+                    _chunkLengthRead = -1;
+                    _inputStream.Seek(_dataPosition + _dataLength, SeekOrigin.Begin);
                 }
 
                 Boolean result = false;
@@ -231,9 +236,11 @@ namespace TorleLix.Evrelix.IO
 
             try
             {
+                // Skip what is left of the current value, whether or not part of it was read.
                 if ( _dataLength > 0 )
                 {
-                    _inputStream.Seek(_dataLength, SeekOrigin.Current);
+                    _chunkLengthRead = -1;
+                    _inputStream.Seek(_dataPosition + _dataLength, SeekOrigin.Begin);
                 }
 
                 Boolean result = false;
@@ -280,7 +287,7 @@ namespace TorleLix.Evrelix.IO
 
             try
             {
-                _inputStream.Seek(_dataLength, SeekOrigin.Current);
+                _inputStream.Seek(_dataPosition + _dataLength, SeekOrigin.Begin);
 
                 return true;
             }
@@ -317,10 +324,12 @@ namespace TorleLix.Evrelix.IO
             _nodeType = (ExtensibleBinaryStreamNode)( _dataBuffer[0] & (Byte)7 );
             _dataType = (ExtensibleBinaryStreamData)( _dataBuffer[0] >> 3 );
 
+            // A start element carries the high bits of its id where other tokens carry the data
+            // type, so the data type range applies to the other nodes only.
             if ( (Int32)_nodeType < 1 ||
                  (Int32)_nodeType > 6 ||
-                 (Int32)_dataType < 0 ||
-                 (Int32)_dataType > 21 )
+                 ( _nodeType != ExtensibleBinaryStreamNode.ElementStart &&
+                   (Int32)_dataType > 21 ) )
             {
                 _chunkLengthRead = -1;
                 _dataLength = 0;
@@ -371,6 +380,9 @@ namespace TorleLix.Evrelix.IO
 
                 return true;
             }
+
+            // Where the value starts, so that a skip after a partial read lands after it.
+            _dataPosition = _inputStream.Position;
 
             // Next 1 byte
             if ( _dataType == ExtensibleBinaryStreamData.Boolean ||
@@ -514,7 +526,7 @@ namespace TorleLix.Evrelix.IO
             }
 
             if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
-                 ( _dataType != ExtensibleBinaryStreamData.Bytes ||
+                 ( _dataType != ExtensibleBinaryStreamData.Bytes &&
                    _dataType != ExtensibleBinaryStreamData.BytesShort ) )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -545,7 +557,7 @@ namespace TorleLix.Evrelix.IO
             }
 
             if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
-                 ( _dataType != ExtensibleBinaryStreamData.Bytes ||
+                 ( _dataType != ExtensibleBinaryStreamData.Bytes &&
                    _dataType != ExtensibleBinaryStreamData.BytesShort ) )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -581,7 +593,7 @@ namespace TorleLix.Evrelix.IO
             }
 
             if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
-                 ( _dataType != ExtensibleBinaryStreamData.Bytes ||
+                 ( _dataType != ExtensibleBinaryStreamData.Bytes &&
                    _dataType != ExtensibleBinaryStreamData.BytesShort ) )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -791,7 +803,7 @@ namespace TorleLix.Evrelix.IO
             }
 
             if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
-                 ( _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStream ||
+                 ( _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStream &&
                    _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStreamShort ) )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -822,7 +834,7 @@ namespace TorleLix.Evrelix.IO
             }
 
             if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
-                 ( _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStream ||
+                 ( _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStream &&
                    _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStreamShort ) )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -858,7 +870,7 @@ namespace TorleLix.Evrelix.IO
             }
 
             if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
-                 ( _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStream ||
+                 ( _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStream &&
                    _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStreamShort ) )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -1094,7 +1106,7 @@ namespace TorleLix.Evrelix.IO
             }
 
             if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
-                 ( _dataType != ExtensibleBinaryStreamData.String ||
+                 ( _dataType != ExtensibleBinaryStreamData.String &&
                    _dataType != ExtensibleBinaryStreamData.StringShort ) )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -1234,6 +1246,7 @@ namespace TorleLix.Evrelix.IO
                  _dataType == ExtensibleBinaryStreamData.StringShort )
             {
                 _dataLength = _inputStream.ReadByte();
+                _dataPosition = _inputStream.Position;
 
                 if ( _dataLength != -1 )
                 {
@@ -1255,6 +1268,8 @@ namespace TorleLix.Evrelix.IO
             {
                 if ( _inputStream.Read(_dataBuffer, 0, 4) == 4 )
                 {
+                    _dataPosition = _inputStream.Position;
+
                     if ( BitConverter.IsLittleEndian == true )
                     {
                         _dataLength = _dataBuffer[0] |
