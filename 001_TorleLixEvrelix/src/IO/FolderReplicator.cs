@@ -129,6 +129,22 @@ namespace TorleLix.Evrelix.IO
 			get { return _statistics; }
 		}
 
+		/// <summary>
+		/// The folder copied from: FolderA, or FolderB with ReverseDirection set.
+		/// </summary>
+		private string SourceFolder
+		{
+			get { return _reverseDirection ? _job.FolderB : _job.FolderA; }
+		}
+
+		/// <summary>
+		/// The folder copied to: FolderB, or FolderA with ReverseDirection set.
+		/// </summary>
+		private string DestinationFolder
+		{
+			get { return _reverseDirection ? _job.FolderA : _job.FolderB; }
+		}
+
 		#endregion 'Public Properties'
 
 		#region 'Constructors' Region
@@ -190,8 +206,8 @@ namespace TorleLix.Evrelix.IO
 				_statistics.ScannedFiles += 1;
 
 				// A destination file with no counterpart in the source is marked for deletion,
-				// since the path is mapped by replacing the FolderB prefix with FolderA.
-				if (!File.Exists(file.Replace(_job.FolderB, _job.FolderA)))
+				// since the path is mapped by replacing the destination prefix with the source one.
+				if (!File.Exists(file.Replace(DestinationFolder, SourceFolder)))
 				{
 					FileInfo destinationFileInfo = new FileInfo(file);
 
@@ -217,7 +233,7 @@ namespace TorleLix.Evrelix.IO
 
 			// This check runs after the subfolders have been scanned, so deeper folders always
 			// enter the delete list before their parents.
-			if (!Directory.Exists(path.Replace(_job.FolderB, _job.FolderA)))
+			if (!Directory.Exists(path.Replace(DestinationFolder, SourceFolder)))
 			{
 				_deleteFolders.Add(path);
 
@@ -261,9 +277,9 @@ namespace TorleLix.Evrelix.IO
 
 			// A source folder missing from the destination is stored as "source|destination" so
 			// the create step can copy its timestamps.
-			if (!Directory.Exists(path.Replace(_job.FolderA, _job.FolderB)))
+			if (!Directory.Exists(path.Replace(SourceFolder, DestinationFolder)))
 			{
-				_copyFolders.Add(path + "|" + path.Replace(_job.FolderA, _job.FolderB));
+				_copyFolders.Add(path + "|" + path.Replace(SourceFolder, DestinationFolder));
 
 				_statistics.CreateFolders += 1;
 			}
@@ -282,13 +298,13 @@ namespace TorleLix.Evrelix.IO
 
 				// A file is copied when it is missing from the destination, when the lengths
 				// differ, or when the source has a newer write time.
-				if (!File.Exists(file.Replace(_job.FolderA, _job.FolderB)))
+				if (!File.Exists(file.Replace(SourceFolder, DestinationFolder)))
 				{
 					copyFile = true;
 				}
 				else
 				{
-					FileInfo destinationFileInfo = new FileInfo(file.Replace(_job.FolderA, _job.FolderB));
+					FileInfo destinationFileInfo = new FileInfo(file.Replace(SourceFolder, DestinationFolder));
 
 					// verify length
 
@@ -311,7 +327,7 @@ namespace TorleLix.Evrelix.IO
 				{
 					// Each entry is stored as "source|destination" and split on '|' in the copy
 					// step.
-					_copyFiles.Add(file + "|" + file.Replace(_job.FolderA, _job.FolderB));
+					_copyFiles.Add(file + "|" + file.Replace(SourceFolder, DestinationFolder));
 
 					_statistics.CopyBytes += sourceFileInfo.Length;
 					_statistics.CopyFiles += 1;
@@ -372,7 +388,7 @@ namespace TorleLix.Evrelix.IO
 
 		/// <summary>
 		/// Removes from the delete list every folder that holds a kept read-only item, and every
-		/// ancestor of one, found by prefix match.
+		/// ancestor of one, found by prefix match on the folder path and a separator.
 		/// </summary>
 		private void RemoveFoldersContainingReadOnlyFilesFromList()
 		{
@@ -380,7 +396,7 @@ namespace TorleLix.Evrelix.IO
 			int x = 0;
 
 			// With nothing kept there is nothing to protect, so the delete list stays as it is.
-			if (_readOnlyFiles.Count == 0 || _readOnlyFolders.Count == 0) { return; }
+			if (_readOnlyFiles.Count == 0 && _readOnlyFolders.Count == 0) { return; }
 
 			for (i = 0; i < _readOnlyFolders.Count; i++)
 			{
@@ -388,7 +404,7 @@ namespace TorleLix.Evrelix.IO
 				// checked yet.
 				for (x = (_deleteFolders.Count - 1); x >= 0; x--)
 				{
-					if (_deleteFolders[x] == _readOnlyFolders[i] || (_deleteFolders[x].Length < _readOnlyFolders[i].Length && _readOnlyFolders[i].StartsWith(_deleteFolders[x]))) { _deleteFolders.RemoveAt(x); }
+					if (_deleteFolders[x] == _readOnlyFolders[i] || (_deleteFolders[x].Length < _readOnlyFolders[i].Length && _readOnlyFolders[i].StartsWith(_deleteFolders[x] + Path.DirectorySeparatorChar))) { _deleteFolders.RemoveAt(x); }
 				}
 			}
 		}
@@ -429,8 +445,8 @@ namespace TorleLix.Evrelix.IO
 				RemoveFoldersContainingReadOnlyFilesFromList();
 
 				// In scan-only mode the lists and statistics are filled and nothing on disk
-				// changes.
-				if (scanOnly) { return; }
+				// changes; a canceled scan changes nothing either.
+				if (scanOnly || _canceled) { return; }
 
 				int totalCopied = 0;
 
@@ -441,9 +457,6 @@ namespace TorleLix.Evrelix.IO
 				int totalComplete = 0;
 
 				#region Delete Files from Destination
-
-				// The planned count is copied to DeletedFiles before the loop starts.
-				_statistics.DeletedFiles = _statistics.DeleteFiles;
 
 				_status = FolderReplicatorStatus.DeletingFiles;
 				OnStatusUpdated();
@@ -466,11 +479,12 @@ namespace TorleLix.Evrelix.IO
 						}
 					}
 
-					_statistics.DeleteFiles += 1;
+					_statistics.DeletedFiles += 1;
 
 					totalComplete += 1;
 
-					if (_canceled) { break; }
+					// A canceled job stops here, so later phases do not run.
+					if (_canceled) { return; }
 
 					if (_paused)
 					{
@@ -521,7 +535,8 @@ namespace TorleLix.Evrelix.IO
 
 					totalComplete += 1;
 
-					if (_canceled) { break; }
+					// A canceled job stops here, so later phases do not run.
+					if (_canceled) { return; }
 
 					if (_paused)
 					{
@@ -571,7 +586,8 @@ namespace TorleLix.Evrelix.IO
 
 					totalComplete += 1;
 
-					if (_canceled) { break; }
+					// A canceled job stops here, so later phases do not run.
+					if (_canceled) { return; }
 
 					if (_paused)
 					{
@@ -616,7 +632,8 @@ namespace TorleLix.Evrelix.IO
 
 					totalComplete += 1;
 
-					if (_canceled) { break; }
+					// A canceled job stops here, so later phases do not run.
+					if (_canceled) { return; }
 
 					if (_paused)
 					{

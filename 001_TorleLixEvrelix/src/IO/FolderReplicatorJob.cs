@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 
 namespace TorleLix.Evrelix.IO
 {
@@ -75,9 +76,9 @@ namespace TorleLix.Evrelix.IO
 			}
 			set
 			{
-				// Stored folders always end with a backslash, for example "C:\Data" becomes
+				// Stored folders always end with a separator, for example "C:\Data" becomes
 				// "C:\Data\" and "" becomes "\". A null value throws NullReferenceException.
-				if (!value.EndsWith(@"\", StringComparison.Ordinal)) value += @"\";
+				if (!value.EndsWith(Path.DirectorySeparatorChar)) value += Path.DirectorySeparatorChar;
 				_folderA = value;
 			}
 		}
@@ -94,7 +95,7 @@ namespace TorleLix.Evrelix.IO
 			}
 			set
 			{
-				if (!value.EndsWith(@"\", StringComparison.Ordinal)) value += @"\";
+				if (!value.EndsWith(Path.DirectorySeparatorChar)) value += Path.DirectorySeparatorChar;
 				_folderB = value;
 			}
 		}

@@ -140,11 +140,11 @@ namespace TorleLix.Evrelix.IO
 				{
 					_outputPath = value;
 	
-					// Forces a trailing backslash so the script and log filenames can be appended
+					// Forces a trailing separator so the script and log filenames can be appended
 					// directly.
-					if (!_outputPath.EndsWith("\\", StringComparison.Ordinal))
+					if (!_outputPath.EndsWith(Path.DirectorySeparatorChar))
 					{
-						_outputPath += "\\";
+						_outputPath += Path.DirectorySeparatorChar;
 					}
 				}
 			}
@@ -251,7 +251,7 @@ namespace TorleLix.Evrelix.IO
 				_folderPairCounts.ScannedFilesCount++;
 
 				// Maps a destination path to its source twin by replacing the destination root
-				// with the source root. Both roots end in a backslash at this point, so
+				// with the source root. Both roots end in a separator at this point, so
 				// "D:\Dst\a.txt" with roots "D:\Dst\" and "S:\Src\" becomes "S:\Src\a.txt".
 				string sourceFile = childFile.Replace(_destinationPath, _sourcePath);
 
@@ -461,17 +461,17 @@ namespace TorleLix.Evrelix.IO
 				throw new ArgumentException("source and destination paths are the same.");
 			}
 
-			// Trailing backslashes are added only after the equality check, so "C:\A" and "C:\A\"
+			// Trailing separators are added only after the equality check, so "C:\A" and "C:\A\"
 			// are not seen as the same path. Once added, they make the root-swapping string
 			// replacements operate on whole folder names.
-			if (!_sourcePath.EndsWith("\\", StringComparison.Ordinal))
+			if (!_sourcePath.EndsWith(Path.DirectorySeparatorChar))
 			{
-				_sourcePath += "\\";
+				_sourcePath += Path.DirectorySeparatorChar;
 			}
 			
-			if (!_destinationPath.EndsWith("\\", StringComparison.Ordinal))
+			if (!_destinationPath.EndsWith(Path.DirectorySeparatorChar))
 			{
-				_destinationPath += "\\";
+				_destinationPath += Path.DirectorySeparatorChar;
 			}
 			
 			string scriptFilePath = _outputPath + _scriptFilename;
@@ -595,7 +595,7 @@ namespace TorleLix.Evrelix.IO
 			{
 				// Opens the root elements of the script and the error log. The script root is
 				// closed in the finally block, so its XML stays well formed even after an
-				// IOException. The log root is closed later by SyncDestination.
+				// IOException. The log root is closed later by SyncDestination or ScanOnly.
 				deltaWriter.WriteStartElement(_scriptNamespace);
 				exceptionWriter.WriteStartElement(_exceptionLogNamespace);
 
@@ -674,14 +674,14 @@ namespace TorleLix.Evrelix.IO
 				throw new ArgumentException("source and destination paths are the same.");
 			}
 
-			if (!_sourcePath.EndsWith("\\", StringComparison.Ordinal))
+			if (!_sourcePath.EndsWith(Path.DirectorySeparatorChar))
 			{
-				_sourcePath += "\\";
+				_sourcePath += Path.DirectorySeparatorChar;
 			}
 			
-			if (!_destinationPath.EndsWith("\\", StringComparison.Ordinal))
+			if (!_destinationPath.EndsWith(Path.DirectorySeparatorChar))
 			{
-				_destinationPath += "\\";
+				_destinationPath += Path.DirectorySeparatorChar;
 			}
 			
 			string scriptFilePath = _outputPath + _scriptFilename;
@@ -715,6 +715,10 @@ namespace TorleLix.Evrelix.IO
 					return;
 				}
 
+				// Closes the log root that Scan opened, as SyncDestination does for a full sync.
+				exceptionLogWriter.WriteEndElement();
+				exceptionLogWriter.Flush();
+
 				_totalCounts.Add(_folderPairCounts);
 			}
 			catch (IOException)
@@ -732,6 +736,8 @@ namespace TorleLix.Evrelix.IO
 				{
 					exceptionLogStream.Dispose();
 				}
+
+				_isBusy = false;
 			}
 		}
 		
@@ -795,7 +801,6 @@ namespace TorleLix.Evrelix.IO
 				int entriesCount = _folderPairCounts.CopyFilesCount + _folderPairCounts.CreateFoldersCount + _folderPairCounts.DeleteFilesCount + _folderPairCounts.DeleteFoldersCount;
 				int entriesCopiedCount = 0;
 
-				_folderPairCounts.DeletedFilesCount = _folderPairCounts.DeleteFilesCount;
 				OnSyncingDestination();
 
 				while (deltaReader.Read())
@@ -896,7 +901,7 @@ namespace TorleLix.Evrelix.IO
 								}
 							}
 								
-							_folderPairCounts.DeleteFilesCount++;
+							_folderPairCounts.DeletedFilesCount++;
 							entriesCopiedCount++;
 						}
 						catch (IOException exception)
