@@ -6,6 +6,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using TorleLix.Evrelix.Text;
+using Label = TorleLix.Evrelix.Identity.Vcard.LabelInfo;
 
 namespace TorleLix.Evrelix.Identity.Vcard
 {
@@ -1487,6 +1488,7 @@ namespace TorleLix.Evrelix.Identity.Vcard
                     if (input.StartsWith("ADR;", StringComparison.Ordinal))
                     {
                         Address address = new Address();
+                        address.Import(input);
                         this._addresses.Add(address);
                     }
 
@@ -1748,7 +1750,9 @@ namespace TorleLix.Evrelix.Identity.Vcard
                         this._title = Vcard.DecodeText(input.Substring(6), false);
                     }
 
-                    if (input.StartsWith("URL:", StringComparison.Ordinal))
+                    // Export writes a bare "URL:" when no URL is set, so the line must be longer
+                    // than the prefix.
+                    if (input.StartsWith("URL:", StringComparison.Ordinal) && input.Length > 4)
                     {
                         this._url = new Uri(input.Substring(4));
                     }

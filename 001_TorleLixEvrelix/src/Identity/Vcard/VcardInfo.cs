@@ -6,6 +6,8 @@ using System.Xml;
 using TorleLix.Evrelix.Text;
 
 namespace TorleLix.Evrelix.Identity.Vcard {
+    using Utility = TorleLix.Evrelix.Text.Utility;
+
     /// <summary>
     /// This class is used to implement all properties for a person.  It can be
     /// serialized as XML or vCard and deserialized from either format.  The
@@ -1260,6 +1262,7 @@ namespace TorleLix.Evrelix.Identity.Vcard {
                     }
                     if (inputLine.StartsWith("ADR;", StringComparison.Ordinal)) {
                         AddressInfo location = new AddressInfo();
+                        location.Import(inputLine);
                         _addresses.Add(location);
                     }
                     if (inputLine.StartsWith("AGENT;", StringComparison.Ordinal)) {
