@@ -469,7 +469,7 @@ namespace TorleLix.Evrelix.Media
 			{
 				// For example 300 frames from 30 to 25 fps gives floor(300 * 25 / 30) = 250; the
 				// result is not checked against the maximum.
-				_frames = Convert.ToInt32(Math.Floor(_frames * (Utility.ConvertVideoFramerateToValue(value, _dropFrames) / Utility.ConvertVideoFramerateToValue(_framerate, _dropFrames))));
+				_frames = Convert.ToInt32(System.Math.Floor(_frames * (Utility.ConvertVideoFramerateToValue(value, _dropFrames) / Utility.ConvertVideoFramerateToValue(_framerate, _dropFrames))));
 			}
 
 			_framerate = value;

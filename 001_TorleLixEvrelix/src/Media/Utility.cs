@@ -53,12 +53,12 @@ namespace TorleLix.Evrelix.Media
 			{
 				if (videoCropAspectRatioValue < videoAspectRatioValue)
 				{
-					width = Convert.ToInt32(Math.Ceiling((height * videoCropAspectRatioValue) / modulus) * modulus);
+					width = Convert.ToInt32(System.Math.Ceiling((height * videoCropAspectRatioValue) / modulus) * modulus);
 				}
 
 				if (videoCropAspectRatioValue > videoAspectRatioValue)
 				{
-					height = Convert.ToInt32(Math.Ceiling((width / videoCropAspectRatioValue) / modulus) * modulus);
+					height = Convert.ToInt32(System.Math.Ceiling((width / videoCropAspectRatioValue) / modulus) * modulus);
 				}
 			}
 		}

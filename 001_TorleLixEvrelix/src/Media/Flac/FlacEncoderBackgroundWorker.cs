@@ -97,11 +97,11 @@ namespace TorleLix.Evrelix.Media.Flac
 
         public void Cancel()
         {
-            // Does nothing before Start. Cancelled is set first so later stderr lines are ignored
+            // Does nothing before Start. Canceled is set first so later stderr lines are ignored
             // and worker_DoWork keeps that status.
             if (_worker != null && _process != null)
             {
-                _status = JobStatus.Cancelled;
+                _status = JobStatus.Canceled;
 
                 _worker.CancelAsync();
 
@@ -179,7 +179,7 @@ namespace TorleLix.Evrelix.Media.Flac
 
         private void process_ErrorDataReceived(object sender, DataReceivedEventArgs e)
         {
-            if (string.IsNullOrEmpty(e.Data) || _process == null || _status == JobStatus.Cancelled)
+            if (string.IsNullOrEmpty(e.Data) || _process == null || _status == JobStatus.Canceled)
                 return;
 
             // Reads the text between the first ':' and the first '%', so "in.wav: 42% done,
@@ -218,7 +218,7 @@ namespace TorleLix.Evrelix.Media.Flac
 
             _process.WaitForExit();
 
-            // Success is judged only by whether the output file exists; a Cancelled status is
+            // Success is judged only by whether the output file exists; a Canceled status is
             // never replaced.
             if (_status == JobStatus.Active)
                 _status = File.Exists(_outputFilename) ? JobStatus.Completed : JobStatus.Failed;

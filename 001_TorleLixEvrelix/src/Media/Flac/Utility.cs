@@ -17,8 +17,8 @@ namespace TorleLix.Evrelix.Media.Flac
         }
 
         /// <summary>
-        /// Reads back the form GenerateArguments writes. Unquoted input must have exactly 4
-        /// space-separated tokens (output third, source fourth). Quoted input takes the first
+        /// Reads back the form GenerateArguments writes. Unquoted input must have exactly 5
+        /// space-separated tokens, as in "-8 -f -o out.flac in.wav" (output fourth, source fifth). Quoted input takes the first
         /// quoted span as output and the second as source. Anything else leaves both empty.
         /// </summary>
         public static void GetFilenames(string arguments, ref string source, ref string output)
@@ -29,10 +29,10 @@ namespace TorleLix.Evrelix.Media.Flac
             if (!arguments.Contains("\""))
             {
                 string[] strs = arguments.Split(' ');
-                if (strs.Length == 4)
+                if (strs.Length == 5)
                 {
-                    output = strs[2];
-                    source = strs[3];
+                    output = strs[3];
+                    source = strs[4];
                 }
             }
             else

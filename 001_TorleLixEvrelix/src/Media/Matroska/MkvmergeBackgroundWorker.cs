@@ -30,7 +30,7 @@ namespace TorleLix.Evrelix.Media.Matroska
 		private Process _process = null;
 		private int _progressPercent = 0;
 		private string _sourceFilename = string.Empty;
-		private VideoFrameRate _sourceFramerate = VideoFrameRate.Fps25;
+		private VideoFramerate _sourceFramerate = VideoFramerate.Fps25;
 		private int _sourceHeight = 0;
 		private int _sourceWidth = 0;
 		private JobStatus _status = JobStatus.Inactive;
@@ -61,7 +61,7 @@ namespace TorleLix.Evrelix.Media.Matroska
 
 		#region Constructors
 
-		public MkvmergeBackgroundWorker(string appFilename, string source, string output, int width, int height, VideoFrameRate frameRate, string[] audioFilenames, int[] audioDelays)
+		public MkvmergeBackgroundWorker(string appFilename, string source, string output, int width, int height, VideoFramerate frameRate, string[] audioFilenames, int[] audioDelays)
 		{
 			if (string.IsNullOrEmpty(appFilename))
 				throw new ArgumentException("appFilename is null or empty.");
@@ -108,9 +108,10 @@ namespace TorleLix.Evrelix.Media.Matroska
 			_arguments.Append("-o \"" + _outputFilename + "\"");
 
 			// Set display properties.
-			_arguments.Append(" --default-duration 1:" + Utility.GetVideoFrameRateValue(_sourceFramerate, true).ToString("0.000") + "fps");
-			// Width and height are not checked; zero gives 1:0x0.
-			_arguments.Append(" --display-dimensions 1:" + _sourceWidth.ToString() + "x" + _sourceHeight.ToString());
+			_arguments.Append(" --default-duration 0:" + Utility.ConvertVideoFramerateToValue(_sourceFramerate, true).ToString("0.000") + "fps");
+			// Width and height are not checked; zero gives 0:0x0. The single track of the video
+			// source has the id 0.
+			_arguments.Append(" --display-dimensions 0:" + _sourceWidth.ToString() + "x" + _sourceHeight.ToString());
 
 			// Append video filename.
 			_arguments.Append(" \"" + _sourceFilename + "\"");
@@ -121,10 +122,10 @@ namespace TorleLix.Evrelix.Media.Matroska
 				for (int i = 0; i < _audioFilenames.Length; i++)
 				{
 					// Each --sync applies to the file after it, so the delay must stay before its
-					// file name. With a frame rate value of 25 a full line reads -o "out.mkv"
-					// --default-duration 1:25.000fps --display-dimensions 1:1280x720 "video.264"
-					// --sync 0:-120ms "a.ogg".
-					_arguments.Append(" --sync 0:" + _audioDelays[i].ToString() + "ms \"" + _audioFilenames[i] + "\"");
+					// file name. The delay is a bare number of milliseconds. With a frame rate value
+					// of 25 a full line reads -o "out.mkv" --default-duration 0:25.000fps
+					// --display-dimensions 0:1280x720 "video.264" --sync 0:-120 "a.ogg".
+					_arguments.Append(" --sync 0:" + _audioDelays[i].ToString() + " \"" + _audioFilenames[i] + "\"");
 				}
 			}
 		}
@@ -135,14 +136,14 @@ namespace TorleLix.Evrelix.Media.Matroska
 		#region Methods
 
 		/// <summary>
-		/// Does nothing until the process exists. Cancelled is set before the kill so worker_DoWork
+		/// Does nothing until the process exists. Canceled is set before the kill so worker_DoWork
 		/// neither reads ExitCode from the disposed, nulled process nor overwrites the status.
 		/// </summary>
 		public void Cancel()
 		{
 			if ((_worker != null) && (_process != null))
 			{
-				_status = JobStatus.Cancelled;
+				_status = JobStatus.Canceled;
 				_worker.CancelAsync();
 
 				_process.CancelOutputRead();
@@ -241,7 +242,7 @@ namespace TorleLix.Evrelix.Media.Matroska
 
 		private void process_OutputDataReceived(object sender, DataReceivedEventArgs e)
 		{
-			if (string.IsNullOrEmpty(e.Data) || (_process == null) || (_status == JobStatus.Cancelled))
+			if (string.IsNullOrEmpty(e.Data) || (_process == null) || (_status == JobStatus.Canceled))
 			{
 				// Do nothing.
 			}

@@ -89,7 +89,7 @@ namespace TorleLix.Evrelix.Media.Vorbis
 		#region Methods
 
 		/// <summary>
-		/// Does nothing until the worker thread has created the process. Status becomes Cancelled
+		/// Does nothing until the worker thread has created the process. Status becomes Canceled
 		/// before the kill so worker_DoWork keeps it instead of deciding Completed or Failed, and
 		/// late stderr lines are ignored.
 		/// </summary>
@@ -97,7 +97,7 @@ namespace TorleLix.Evrelix.Media.Vorbis
 		{
 			if ((_worker != null) && (_process != null))
 			{
-				_status = JobStatus.Cancelled;
+				_status = JobStatus.Canceled;
 				_worker.CancelAsync();
 
 				_process.CancelErrorRead();
@@ -194,7 +194,7 @@ namespace TorleLix.Evrelix.Media.Vorbis
 
 		private void process_ErrorDataReceived(object sender, DataReceivedEventArgs e)
 		{
-			if (string.IsNullOrEmpty(e.Data) || (_process == null) || (_status == JobStatus.Cancelled))
+			if (string.IsNullOrEmpty(e.Data) || (_process == null) || (_status == JobStatus.Canceled))
 			{
 				// Do nothing.
 			}

@@ -59,7 +59,8 @@ namespace TorleLix.Evrelix.Media.X264
                 if (isAnimation)
                     tuning = InputTuning.Animation;
 
-                arguments.Append(" --tune " + GetInputTuningName(tuning));
+                // The member names are x264's own tokens, which the display names are not.
+                arguments.Append(" --tune " + tuning.ToString().ToLowerInvariant());
             }
 
             if (profile != OutputProfile.None)
@@ -70,7 +71,7 @@ namespace TorleLix.Evrelix.Media.X264
 
             // Medium is x264's default preset, so it is not written out.
             if (efficiency != EncoderEfficiency.Medium)
-                arguments.Append(" --preset " + GetEncoderEfficiencyName(efficiency));
+                arguments.Append(" --preset " + efficiency.ToString().ToLowerInvariant());
 
             arguments.Append(" --sar 1:1 --ref 4 --me hex");
 

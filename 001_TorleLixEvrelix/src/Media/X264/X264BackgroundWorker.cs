@@ -153,12 +153,12 @@ namespace TorleLix.Evrelix.Media.X264
 
         public void Cancel()
         {
-            // Does nothing before Start. Status is set to Cancelled first, so the stderr handler
+            // Does nothing before Start. Status is set to Canceled first, so the stderr handler
             // drops late lines and worker_DoWork does not overwrite it with Completed. CancelAsync
             // only raises a flag; Kill is what ends the run.
             if (_worker != null && _process != null)
             {
-                _status = JobStatus.Cancelled;
+                _status = JobStatus.Canceled;
 
                 _worker.CancelAsync();
 
@@ -239,7 +239,7 @@ namespace TorleLix.Evrelix.Media.X264
 
         private void process_ErrorDataReceived(object sender, DataReceivedEventArgs e)
         {
-            if (string.IsNullOrEmpty(e.Data) || _process == null || _status == JobStatus.Cancelled)
+            if (string.IsNullOrEmpty(e.Data) || _process == null || _status == JobStatus.Canceled)
                 return;
 
             // Splitting on both space and 'x' puts the width at index 2 and the height at index 3,
@@ -302,7 +302,7 @@ namespace TorleLix.Evrelix.Media.X264
 
             _process.WaitForExit();
 
-            // Only an Active run becomes Completed, so a Cancelled status is kept. Any exit while
+            // Only an Active run becomes Completed, so a Canceled status is kept. Any exit while
             // Active counts as Completed; the exit code is not read.
             if (_status == JobStatus.Active)
                 _status = JobStatus.Completed;

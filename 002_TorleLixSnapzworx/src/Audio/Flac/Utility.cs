@@ -27,11 +27,11 @@ namespace TorleLix.Snapzworx.Audio.Flac {
 			output	= string.Empty;
 			if (!arguments.Contains("\"")) {
 				string[] args = arguments.Split(' ');
-				// Unquoted form needs exactly four space-separated parts, e.g. "-8 -f -o out.flac
+				// Unquoted form needs exactly five space-separated parts, e.g. "-8 -f -o out.flac
 				// in.wav"; otherwise both stay empty.
-				if (args.Length == 4) {
-					output	= args[2];
-					source	= args[3];
+				if (args.Length == 5) {
+					output	= args[3];
+					source	= args[4];
 				}
 			}
 			else {

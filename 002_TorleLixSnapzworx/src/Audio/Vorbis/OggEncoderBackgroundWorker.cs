@@ -19,7 +19,7 @@ namespace TorleLix.Snapzworx.Audio.Vorbis {
 		private Process				_process			= null;
 		private double				_progressPercent	= 0.0;
 		private string				_sourceFilename		= string.Empty;
-		private JobStatus			_status				= JobStatus.Null;
+		private JobStatus			_status				= JobStatus.Inactive;
 		private Timecode			_timeRemaining		= new Timecode();
 		private BackgroundWorker	_worker				= null;
 		public	string				Arguments {
@@ -54,7 +54,7 @@ namespace TorleLix.Snapzworx.Audio.Vorbis {
 			_arguments = arguments;
 			// Source and output paths are taken from the argument string, so they stay empty when
 			// the arguments do not match the form that parser expects.
-			Utility.ParseFilenames(_arguments, ref _sourceFilename, ref _outputFilename);
+			TorleLix.Evrelix.Media.Vorbis.Utility.GetFilenames(_arguments, ref _sourceFilename, ref _outputFilename);
 		}
 		public void				Cancel() {
 			// Does nothing before Start has created the process; after this, DoWork sees Canceled
@@ -159,11 +159,11 @@ namespace TorleLix.Snapzworx.Audio.Vorbis {
 			_process.BeginErrorReadLine();
 			// Status is set only after Start returns; a failed Start throws before any event is
 			// raised.
-			_status	= JobStatus.InProgress;
+			_status	= JobStatus.Active;
 			OnStarted();
 			_process.WaitForExit();
 			// Only an uncanceled run is judged; a canceled one keeps Canceled through OnCompleted.
-			if (_status == JobStatus.InProgress) {
+			if (_status == JobStatus.Active) {
 				if (!File.Exists(_outputFilename)) {
 					_status	= JobStatus.Failed;
 				}

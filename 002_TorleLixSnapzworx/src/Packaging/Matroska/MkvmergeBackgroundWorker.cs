@@ -25,7 +25,7 @@ namespace TorleLix.Snapzworx.Packaging.Matroska {
 		private VideoFramerate		_sourceFramerate	= VideoFramerate.Unknown;
 		private int					_sourceHeight		= 0;
 		private int					_sourceWidth		= 0;
-		private JobStatus			_status				= JobStatus.Null;
+		private JobStatus			_status				= JobStatus.Inactive;
 		private BackgroundWorker	_worker				= null;
 		public	string				Arguments {
 			get { return _arguments.ToString(); }
@@ -85,19 +85,19 @@ namespace TorleLix.Snapzworx.Packaging.Matroska {
 			_sourceFramerate	= framerate;
 			_sourceHeight		= height;
 			_sourceWidth		= width;
-			//mkvmerge -o "output_full.mkv" --default-duration 1:29.970fps --display-dimensions 1:640x368 "AVS_VX1000.265"
-			_arguments.Append("-o \"" + _outputFilename + "\" --default-duration 1:");
+			//mkvmerge -o "output_full.mkv" --default-duration 0:29.970fps --display-dimensions 0:640x368 "AVS_VX1000.265"
+			_arguments.Append("-o \"" + _outputFilename + "\" --default-duration 0:");
 			// Framerate is written with three decimals, e.g. a value of 29.97 gives "29.970fps",
-			// applied to track 1.
+			// applied to track 0, the single track of the video source.
 			_arguments.Append(TorleLix.Evrelix.Media.Utility.ConvertVideoFramerateToValue(_sourceFramerate, true).ToString("0.000") + "fps");
-			_arguments.Append(" --display-dimensions 1:" + _sourceWidth.ToString() + "x" + _sourceHeight.ToString());
+			_arguments.Append(" --display-dimensions 0:" + _sourceWidth.ToString() + "x" + _sourceHeight.ToString());
 			_arguments.Append(" \"" + _sourceFilename + "\"");
 			// Checks the parameter length; when it is zero the copied arrays stay null and are
 			// never read.
 			if (audioFilenames.Length > 0) {
 				for (int i = 0; i < _audioFilenames.Length; i++) {
 					//mkvmerge -o "output.mkv" --sync 0:-1140 "AVS_VX1000.265" --sync 0:-1340 "AVS_VX440.ogg"
-					_arguments.Append(" --sync 0:" + _audioDelays[i].ToString() + "ms \"" + _audioFilenames[i] + "\"");
+					_arguments.Append(" --sync 0:" + _audioDelays[i].ToString() + " \"" + _audioFilenames[i] + "\"");
 				}
 			}
 		}
@@ -182,11 +182,11 @@ namespace TorleLix.Snapzworx.Packaging.Matroska {
 			_process.OutputDataReceived		+= new DataReceivedEventHandler(process_OutputDataReceived);
 			_process.Start();
 			_process.BeginOutputReadLine();
-			_status	= JobStatus.InProgress;
+			_status	= JobStatus.Active;
 			OnStarted();
 			_process.WaitForExit();
 			// A canceled run keeps its Canceled status and is not re-judged from the exit code.
-			if (_status == JobStatus.InProgress) {
+			if (_status == JobStatus.Active) {
 				if (!File.Exists(_outputFilename)
 						|| (_process.ExitCode > 1)) {	// it seems mkvmerge.exe returns ExitCode == 1 after a successful mux
 					_status	= JobStatus.Failed;
