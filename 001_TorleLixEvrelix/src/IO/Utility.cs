@@ -44,20 +44,7 @@ namespace TorleLix.Evrelix.IO
         /// </summary>
         public static bool StartsWith(byte[] source, byte[] value)
         {
-            if (value.Length > source.Length)
-            {
-                return false;
-            }
-
-            for (int index = 0; index < value.Length; index++)
-            {
-                if (source[index] != value[index])
-                {
-                    return false;
-                }
-            }
-
-            return true;
+            return source.AsSpan().StartsWith(value);
         }
 
         /// <summary>
@@ -66,22 +53,7 @@ namespace TorleLix.Evrelix.IO
         /// </summary>
         public static int LastIndexOf(byte[] source, byte[] value)
         {
-            for (int start = source.Length - value.Length; start >= 0; start--)
-            {
-                int index = 0;
-
-                while (index < value.Length && source[start + index] == value[index])
-                {
-                    index++;
-                }
-
-                if (index == value.Length)
-                {
-                    return start;
-                }
-            }
-
-            return -1;
+            return source.AsSpan().LastIndexOf(value);
         }
 
         /// <summary>

@@ -132,16 +132,7 @@ namespace TorleLix.Evrelix.Identity
                 throw new ArgumentException("buffer2 length is zero.");
 
             // Arrays of different lengths are unequal without comparing content.
-            if (buffer1.Length != buffer2.Length)
-                return false;
-
-            for (int i = 0; i < buffer1.Length; ++i)
-            {
-                if (buffer1[i] != buffer2[i])
-                    return false;
-            }
-
-            return true;
+            return buffer1.AsSpan().SequenceEqual(buffer2);
         }
     }
 }

@@ -18,8 +18,9 @@ namespace TorleLix.Evrelix.Media.Flac
 
         /// <summary>
         /// Reads back the form GenerateArguments writes. Unquoted input must have exactly 5
-        /// space-separated tokens, as in "-8 -f -o out.flac in.wav" (output fourth, source fifth). Quoted input takes the first
-        /// quoted span as output and the second as source. Anything else leaves both empty.
+        /// space-separated tokens, as in "-8 -f -o out.flac in.wav" (output fourth, source
+        /// fifth). Quoted input takes the first quoted span as output and the second as source.
+        /// Anything else leaves both empty.
         /// </summary>
         public static void GetFilenames(string arguments, ref string source, ref string output)
         {
