@@ -11,7 +11,12 @@ if (args.Length == 0 || !File.Exists(args[0]))
 
 string text = File.ReadAllText(args[0]);
 VcardInfo card = new VcardInfo();
-if (text.IndexOf("BEGIN:VCARD", StringComparison.OrdinalIgnoreCase) < 0 || !card.Import(text))
+try
+{
+    if (text.IndexOf("BEGIN:VCARD", StringComparison.OrdinalIgnoreCase) < 0) throw new FormatException();
+    card.Import(text);
+}
+catch (Exception)
 {
     Console.WriteLine(args[0] + " is not a vCard.");
     return 1;

@@ -211,6 +211,7 @@ namespace TorleLix.Tests
             Assert.Equal(6, search.IndexOf());
             Assert.Equal(-1, search.IndexOf(7));
             Assert.Equal(1, new BoyerMooreSearch(Encoding.ASCII.GetBytes("aababab"), Encoding.ASCII.GetBytes("abab")).IndexOf());
+            Assert.Equal(-1, new BoyerMooreSearch(text, new byte[0]).IndexOf());
         }
 
         [Fact]

@@ -83,6 +83,7 @@ namespace TorleLix.Tests
             Assert.Equal(2, counts.DeletedFoldersCount);
             Assert.Equal(3, counts.DeletedFilesCount);
             Assert.Equal(3, counts.DeleteFilesCount);
+            Assert.Equal(6, counts.ScannedFilesCount);
             Assert.False(sync.IsBusy);
 
             sync.Synchronize();
@@ -196,6 +197,7 @@ namespace TorleLix.Tests
             Assert.Equal(1, statistics.CreatedFolders);
             Assert.Equal(2, statistics.DeletedFolders);
             Assert.Equal(3, statistics.DeletedFiles);
+            Assert.Equal(6, statistics.ScannedFiles);
         }
 
         [Fact]

@@ -14,6 +14,13 @@ namespace TorleLix.Tests
             Assert.Equal("01:02:03.004", timecode.ToString());
             Assert.Equal(timecode.TotalMilliseconds, new Timecode(timecode.ToBinary()).TotalMilliseconds);
             Assert.Equal("1:02:03.4", timecode.ToString("h:mm:ss.f"));
+
+            Timecode full = new Timecode(50, 0, 0, 0);
+            full.Subtract(50, 0, 0, 0);
+            Assert.Equal("00:00:00.000", full.ToString());
+            Timecode later = new Timecode(60, 0, 0, 0);
+            later.Subtract(45, 0, 0, 1);
+            Assert.Equal("14:59:59.999", later.ToString());
         }
 
         [Fact]

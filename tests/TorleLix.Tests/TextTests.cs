@@ -47,6 +47,9 @@ namespace TorleLix.Tests
             char[] buffer = "a--b--".ToCharArray();
             Assert.Equal(2, Utility.ReplaceCharSymbols(buffer, "--".ToCharArray(), FindCharSymbolsLocation.Prefix, ' '));
             Assert.Equal("a  b  ", new string(buffer));
+            char[] filled = "x-y-".ToCharArray();
+            Utility.ReplaceCharSymbols(filled, "-".ToCharArray(), FindCharSymbolsLocation.Any, '*');
+            Assert.Equal("x*y*", new string(filled));
         }
 
         [Fact]
@@ -105,6 +108,9 @@ namespace TorleLix.Tests
 
             string nl = Environment.NewLine;
             Assert.Equal("aaa" + nl + "bbb" + nl + "ccc" + nl, Utility.WrapText("aaa bbb ccc", 5));
+            Assert.Equal("aaa bbb" + nl + "ccc" + nl, Utility.WrapText("aaa bbb ccc", 7));
+            Assert.Equal("the quick" + nl + "brown fox" + nl, Utility.WrapText("the quick brown fox", 10));
+            Assert.Equal("unbreakable" + nl + "words" + nl, Utility.WrapText("unbreakable words", 5));
         }
     }
 }

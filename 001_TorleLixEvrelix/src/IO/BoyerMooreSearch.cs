@@ -46,8 +46,8 @@ namespace TorleLix.Evrelix.IO
             _buffer = source;
 
             // The tables depend only on the pattern, so they are built once here and reused by
-            // every IndexOf call on this instance.
-            BuildShiftTables();
+            // every IndexOf call on this instance. An empty pattern has none and finds nothing.
+            if (pattern.Length > 0) BuildShiftTables();
         }
 
         /// <summary>

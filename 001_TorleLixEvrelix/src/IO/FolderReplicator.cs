@@ -331,7 +331,6 @@ namespace TorleLix.Evrelix.IO
 
 					_statistics.CopyBytes += sourceFileInfo.Length;
 					_statistics.CopyFiles += 1;
-					_statistics.ScannedFiles += 1;
 
 					_status = FolderReplicatorStatus.ScanningSource;
 					OnStatusUpdated();

@@ -33,7 +33,7 @@ namespace TorleLix.Evrelix.IO
 		/// <param name="job">The source FolderReplicatorJob.</param>
 		public void Copy(FolderReplicatorJob job)
 		{
-			// Copy takes each field as the source holds it, so the trailing-backslash rule is not
+			// Copy takes each field as the source holds it, so the trailing-separator rule is not
 			// applied again. A null job throws NullReferenceException.
 			_fileShredOption = job._fileShredOption;
 			_folderA = job._folderA;

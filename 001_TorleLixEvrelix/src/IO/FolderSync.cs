@@ -352,7 +352,6 @@ namespace TorleLix.Evrelix.IO
 					writer.WriteAttributeString("dest", destinationFile);
 					writer.WriteEndElement();
 					_folderPairCounts.CopyFilesCount++;
-					_folderPairCounts.ScannedFilesCount++;
 
 					OnScanning();
 				}
@@ -373,7 +372,6 @@ namespace TorleLix.Evrelix.IO
 						writer.WriteAttributeString("dest", destinationFile);
 						writer.WriteEndElement();
 						_folderPairCounts.CopyFilesCount++;
-						_folderPairCounts.ScannedFilesCount++;
 
 						OnScanning();
 					}

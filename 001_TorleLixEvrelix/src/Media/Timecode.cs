@@ -290,11 +290,11 @@ namespace TorleLix.Evrelix.Media {
 
 			if (_milliseconds - totalMilliseconds < int.MinValue || _milliseconds - totalMilliseconds > int.MaxValue) { throw new ArgumentOutOfRangeException("total milliseconds", "Overflow - result too long."); }
 
-			// These checks use the sum rather than the difference, so a value that would go below
-			// zero passes here and is clamped to zero below.
+			// The lower check uses the sum, so a value that would go below zero passes here and is
+			// clamped to zero below; the upper check uses the difference.
 			if (_milliseconds + totalMilliseconds < 0) { throw new ArgumentException("total milliseconds is less than '00:00:00:00'"); }
 
-			if (_milliseconds + totalMilliseconds > _maximumMilliseconds) { throw new ArgumentException("total milliseconds is greater than '99:59:59:59'"); }
+			if (_milliseconds - totalMilliseconds > _maximumMilliseconds) { throw new ArgumentException("total milliseconds is greater than '99:59:59:59'"); }
 
 			#endregion 'Verify Arguments'
 

@@ -764,7 +764,7 @@ namespace TorleLix.Evrelix.Text
         //
         /// <summary>
         /// Finds all occurences from the buffer given the query.
-        /// Then converts the matched char occurences with spaces.
+        /// Then converts the matched char occurences with fillChar.
         /// This method is useful when processing sanitation.
         /// </summary>
         /// <param name="buffer">
@@ -849,7 +849,7 @@ namespace TorleLix.Evrelix.Text
 
                         for (int iCtr = 0; iCtr < query.Length; ++iCtr)
                         {
-                            buffer[pos + iCtr] = ' ';
+                            buffer[pos + iCtr] = fillChar;
                         }
                     }
                 }
@@ -860,13 +860,13 @@ namespace TorleLix.Evrelix.Text
                     ++occurences;
 
                     // We only have single char query
-                    buffer[pos] = ' ';
+                    buffer[pos] = fillChar;
                 }
 
                 // The bound check keeps the start index passed to IndexOf within the buffer. The
                 // search resumes query.Length characters past the candidate whether or not it
-                // matched. For example, "a--b--" with query "--" in Prefix or Any mode replaces two
-                // occurrences, giving "a  b  ".
+                // matched. For example, "a--b--" with query "--" and fillChar ' ' in Prefix or Any mode
+                // replaces two occurrences, giving "a  b  ".
                 if ((FindCharSymbolsLocation.Suffix != find) && ((pos + query.Length) <= buffer.Length))
                 {
                     // Find from the start of the buffer.
@@ -1087,7 +1087,8 @@ namespace TorleLix.Evrelix.Text
             }
 
             // lastRetreat holds the index of the space that ended the previous line, and lastSpace
-            // holds the most recent space seen. Breaks happen only at spaces.
+            // holds the most recent space seen. Breaks happen only at spaces: a line holds the words
+            // that fit in maxLength characters, and a longer word stands alone on its line.
             int lastSpace = -1;
             int lastRetreat = -1;
             StringBuilder sb = new StringBuilder();
@@ -1099,7 +1100,7 @@ namespace TorleLix.Evrelix.Text
                 {
                     // Append characters to give the illusion of a new
                     // line.
-                    if ((iCtr - lastRetreat) >= maxLength)
+                    if ((iCtr - lastRetreat - (value[iCtr] == ' ' ? 1 : 0)) > maxLength && lastSpace > lastRetreat)
                     {
                         // For example, "aaa bbb ccc" with maxLength 5 emits "aaa" at index 7 and
                         // "bbb" at index 10, and "ccc" is emitted after the loop. Each line,
