@@ -163,15 +163,35 @@ namespace TorleLix.Tests
             Assert.True(File.Exists(Path.Combine(_dst, "gone.txt")));
 
             FolderReplicator replicator = NewReplicator(false);
+            bool cancel = true;
             replicator.StatusUpdated += (sender, e) =>
             {
-                if (replicator.Status == FolderReplicatorStatus.DeletingFiles) replicator.Cancel();
+                if (cancel && replicator.Status == FolderReplicatorStatus.DeletingFiles) replicator.Cancel();
             };
             replicator.Replicate(false);
             Assert.True(replicator.Canceled);
             Assert.NotEqual(FolderReplicatorStatus.Completed, replicator.Status);
             Assert.Equal(1, replicator.Statistics.DeletedFiles);
             Assert.False(Directory.Exists(Path.Combine(_dst, "sub")));
+
+            cancel = false;
+            replicator.Replicate(false);
+            Assert.False(replicator.Canceled);
+            Assert.Equal(FolderReplicatorStatus.Completed, replicator.Status);
+            Assert.Equal(Synced, Tree(_dst));
+        }
+
+        [Fact]
+        public void ASourceFileRemovedAfterTheScanIsSkipped()
+        {
+            FolderReplicator replicator = NewReplicator(false);
+            replicator.StatusUpdated += (sender, e) =>
+            {
+                if (replicator.Status == FolderReplicatorStatus.DeletingFiles) File.Delete(Path.Combine(_src, "sub/b.txt"));
+            };
+            replicator.Replicate(false);
+            Assert.Equal(FolderReplicatorStatus.Completed, replicator.Status);
+            Assert.Equal(new[] { "a.txt=source a", "sub/" }, Tree(_dst));
         }
 
         [Theory]
@@ -188,7 +208,7 @@ namespace TorleLix.Tests
             Assert.Equal(3, scan.DeleteFiles.Count);
             Assert.Equal(2, scan.DeleteFolders.Count);
 
-            FolderReplicator replicator = NewReplicator(reverse);
+            FolderReplicator replicator = scan;
             replicator.Replicate(false);
             Assert.Equal(FolderReplicatorStatus.Completed, replicator.Status);
             Assert.Equal(Synced, Tree(_dst));

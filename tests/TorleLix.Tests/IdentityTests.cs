@@ -32,8 +32,15 @@ namespace TorleLix.Tests
             Assert.True(roles.Validate("Guests", "anything"));
 
             Assert.False(roles.Remove("Sales", "keyboard cat"));
+            Assert.False(roles.Remove("Sales", "new secret"));
+            Assert.True(roles.RequiresValidation(Url));
+
+            Assert.True(roles.RemoveResource(Url, "new secret"));
             Assert.True(roles.Remove("Sales", "new secret"));
             Assert.False(roles.Contains("Sales"));
+
+            Assert.True(roles.Rename("Guests", "Visitors"));
+            Assert.Equal("Visitors", roles.GetResourceRole("http://example.org/open"));
         }
 
         [Fact]

@@ -423,6 +423,17 @@ namespace TorleLix.Evrelix.IO
 
 			_active = true;
 
+			// Each run starts from empty lists and statistics, and a cancel of an earlier run no
+			// longer holds.
+			_canceled = false;
+			_statistics = new FolderReplicatorStatistics();
+			_copyFiles.Clear();
+			_copyFolders.Clear();
+			_deleteFiles.Clear();
+			_deleteFolders.Clear();
+			_readOnlyFiles.Clear();
+			_readOnlyFolders.Clear();
+
 			try
 			{
 
@@ -626,7 +637,7 @@ namespace TorleLix.Evrelix.IO
 
 					FileInfo sourceFileInfo = new FileInfo(files[0]);
 
-					_statistics.CopiedBytes += sourceFileInfo.Length;
+					_statistics.CopiedBytes += sourceFileInfo.Exists ? sourceFileInfo.Length : 0;
 					_statistics.CopiedFiles += 1;
 
 					totalComplete += 1;

@@ -535,8 +535,8 @@ namespace TorleLix.Evrelix.Identity
         /// <param name="role">A string containing the name of the user role to remove from the compact roles collection.</param>
         /// <param name="password">A string containing the password for the user role.</param>
         /// <returns>Returns true if the user role is found and removed
-        /// or false if a user role name is not in the compact roles collection or
-        /// the password parameter value is incorrect.</returns>
+        /// or false if a user role name is not in the compact roles collection,
+        /// the password parameter value is incorrect or resources are still mapped to the user role.</returns>
         /// <exception cref="System.ArgumentException">The role parameter is a null or empty string value.</exception>
         public bool Remove(string role, string password)
         {
@@ -547,6 +547,11 @@ namespace TorleLix.Evrelix.Identity
             // Validate throws ArgumentNullException for a null password. For a role without a
             // password, any non-null password is accepted.
             if (!Validate(role, password))
+            {
+                return false;
+            }
+            // A role that resources are still mapped to stays, so those resources stay protected.
+            if (_resources.ContainsValue(role))
             {
                 return false;
             }
@@ -619,6 +624,12 @@ namespace TorleLix.Evrelix.Identity
                 // happens.
                 password = new byte[_roles[role].Length];
                 _roles[role].CopyTo(password, 0);
+            }
+
+            // Resources mapped to the role follow it to the new name.
+            foreach (string resource in GetResources(role) ?? new string[0])
+            {
+                _resources[resource] = newRole;
             }
 
             // The new entry is added before the old one is removed.
