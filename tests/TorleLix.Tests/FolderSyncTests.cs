@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 using System.Xml;
 using TorleLix.Evrelix.IO;
 using Xunit;
@@ -114,6 +115,12 @@ namespace TorleLix.Tests
 
             sync.DestinationPath = _src;
             Assert.Equal(_src, sync.DestinationPath);
+
+            // Output files that cannot be created fail the call instead of ending it silently.
+            FolderSync failing = NewSync();
+            failing.OutputPath = "/proc";
+            Assert.Throws<FileNotFoundException>(() => failing.ScanOnly());
+            Assert.Throws<FileNotFoundException>(() => failing.Synchronize());
         }
 
         [DllImport("libc", SetLastError = true)]
@@ -162,6 +169,12 @@ namespace TorleLix.Tests
             Assert.False(Directory.Exists(Path.Combine(_dst, "sub")));
             Assert.True(File.Exists(Path.Combine(_dst, "gone.txt")));
 
+            FolderSync scan = NewSync();
+            scan.Scanning += (sender, e) => scan.Cancel();
+            scan.ScanOnly();
+            Assert.True(scan.Canceled);
+            new XmlDocument().Load(scan.ExceptionLogPath);
+
             FolderReplicator replicator = NewReplicator(false);
             bool cancel = true;
             replicator.StatusUpdated += (sender, e) =>
@@ -179,6 +192,25 @@ namespace TorleLix.Tests
             Assert.False(replicator.Canceled);
             Assert.Equal(FolderReplicatorStatus.Completed, replicator.Status);
             Assert.Equal(Synced, Tree(_dst));
+        }
+
+        [Fact]
+        public void PauseThenCancelEndsTheRun()
+        {
+            FolderSync sync = NewSync();
+            sync.SyncingDestination += (sender, e) => { if (!sync.Canceled) sync.Pause(); };
+            sync.Paused += (sender, e) => sync.Cancel();
+            Assert.True(Task.Run(sync.Synchronize).Wait(20000));
+            Assert.True(sync.Canceled);
+
+            FolderReplicator replicator = NewReplicator(false);
+            replicator.StatusUpdated += (sender, e) =>
+            {
+                if (replicator.Status == FolderReplicatorStatus.DeletingFiles && !replicator.Paused) replicator.Pause();
+                if (replicator.Status == FolderReplicatorStatus.Paused) replicator.Cancel();
+            };
+            Assert.True(Task.Run(() => replicator.Replicate(false)).Wait(20000));
+            Assert.True(replicator.Canceled);
         }
 
         [Fact]

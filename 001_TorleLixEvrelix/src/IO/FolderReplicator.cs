@@ -253,9 +253,9 @@ namespace TorleLix.Evrelix.IO
 				_status = FolderReplicatorStatus.Paused;
 				OnStatusUpdated();
 
-				// This blocks the scanning thread until Pause is called again, raising
-				// StatusUpdated about every 100 ms while it waits.
-				while (_paused)
+				// This blocks the scanning thread until Pause is called again or the job is
+				// canceled, raising StatusUpdated about every 100 ms while it waits.
+				while (_paused && !_canceled)
 				{
 					Thread.Sleep(100);
 					OnStatusUpdated();
@@ -346,7 +346,7 @@ namespace TorleLix.Evrelix.IO
 				_status = FolderReplicatorStatus.Paused;
 				OnStatusUpdated();
 
-				while (_paused)
+				while (_paused && !_canceled)
 				{
 					Thread.Sleep(100);
 					OnStatusUpdated();
@@ -501,7 +501,7 @@ namespace TorleLix.Evrelix.IO
 						_status = FolderReplicatorStatus.Paused;
 						OnStatusUpdated();
 
-						while (_paused)
+						while (_paused && !_canceled)
 						{
 							Thread.Sleep(100);
 							OnStatusUpdated();
@@ -553,7 +553,7 @@ namespace TorleLix.Evrelix.IO
 						_status = FolderReplicatorStatus.Paused;
 						OnStatusUpdated();
 
-						while (_paused)
+						while (_paused && !_canceled)
 						{
 							Thread.Sleep(100);
 							OnStatusUpdated();
@@ -604,7 +604,7 @@ namespace TorleLix.Evrelix.IO
 						_status = FolderReplicatorStatus.Paused;
 						OnStatusUpdated();
 
-						while (_paused)
+						while (_paused && !_canceled)
 						{
 							Thread.Sleep(100);
 							OnStatusUpdated();
@@ -650,7 +650,7 @@ namespace TorleLix.Evrelix.IO
 						_status = FolderReplicatorStatus.Paused;
 						OnStatusUpdated();
 
-						while (_paused)
+						while (_paused && !_canceled)
 						{
 							Thread.Sleep(100);
 							OnStatusUpdated();

@@ -291,9 +291,9 @@ namespace TorleLix.Evrelix.IO
 			{
 				OnBeginPause();
 				
-				// Busy-waits until Pause() is called again. Each pass raises Paused, which sleeps
-				// about 50 ms once a handler is attached.
-				while (_isPaused)
+				// Busy-waits until Pause() is called again or the run is canceled. Each pass raises
+				// Paused, which sleeps about 50 ms once a handler is attached.
+				while (_isPaused && !_canceled)
 				{
 					OnPaused();
 				}
@@ -392,7 +392,7 @@ namespace TorleLix.Evrelix.IO
 			{
 				OnBeginPause();
 				
-				while (_isPaused)
+				while (_isPaused && !_canceled)
 				{
 					OnPaused();
 				}
@@ -523,7 +523,7 @@ namespace TorleLix.Evrelix.IO
 			}
 			catch (IOException)
 			{
-				return;
+				throw;
 			}
 			finally
 			{
@@ -540,6 +540,8 @@ namespace TorleLix.Evrelix.IO
 				// The script is temporary for a full sync and is deleted even on cancel or error.
 				// ScanOnly keeps it so it can be inspected.
 				File.Delete(scriptFilePath);
+
+				_isBusy = false;
 			}
 		}
 
@@ -593,7 +595,8 @@ namespace TorleLix.Evrelix.IO
 			{
 				// Opens the root elements of the script and the error log. The script root is
 				// closed in the finally block, so its XML stays well formed even after an
-				// IOException. The log root is closed later by SyncDestination or ScanOnly.
+				// IOException. The log root is closed later by SyncDestination or ScanOnly, or
+				// below when the scan is canceled.
 				deltaWriter.WriteStartElement(_scriptNamespace);
 				exceptionWriter.WriteStartElement(_exceptionLogNamespace);
 
@@ -615,6 +618,7 @@ namespace TorleLix.Evrelix.IO
 
 				if (_canceled)
 				{
+					exceptionWriter.WriteEndElement();
 					_isBusy = false;
 					return;
 				}
@@ -721,7 +725,7 @@ namespace TorleLix.Evrelix.IO
 			}
 			catch (IOException)
 			{
-				return;
+				throw;
 			}
 			finally
 			{
@@ -969,7 +973,7 @@ namespace TorleLix.Evrelix.IO
 					{
 						OnBeginPause();
 						
-						while (_isPaused)
+						while (_isPaused && !_canceled)
 						{
 							OnPaused();
 						}
