@@ -47,6 +47,11 @@ namespace TorleLix.Tests
             Assert.Equal(ExtensibleBinaryStreamNode.ElementEnd, reader.NodeType);
             Assert.Equal(0x123, reader.ElementId);
             Assert.False(reader.Read());
+
+            reader.Dispose();
+            Assert.False(stream.CanRead);
+            Assert.Throws<ObjectDisposedException>(() => reader.Read());
+            reader.Close();
         }
 
         private static byte[] Bytes(int count, int seed)
@@ -180,7 +185,11 @@ namespace TorleLix.Tests
                 writer.WriteStartElement(0);
                 writer.WriteElement(1, Bytes(40, 0), 0, 40);
                 writer.WriteElement(2, 42);
-                writer.WriteElement(3, "three");
+                // The writer makes no empty binary value, so its two token bytes go in by hand.
+                writer.WriteStartElement(5);
+                writer.BaseStream.Write(new[] { (byte)ExtensibleBinaryStreamToken.BinaryContent8, (byte)0 });
+                writer.WriteEndElement();
+                writer.WriteElement(3, Bytes(5, 1), 0, 5);
                 writer.WriteElement(4, 44);
                 writer.WriteEndElement();
             });
@@ -197,6 +206,19 @@ namespace TorleLix.Tests
             Assert.True(reader.MoveToNextContent());
             byte[] chunk = new byte[2];
             Assert.Equal(2, reader.ReadContentAsBytesChunk(ref chunk));
+            Assert.True(reader.MoveToNextElement(4));
+            Assert.True(reader.MoveToNextContent());
+            Assert.Equal(44, reader.ReadContentAsInt32());
+            Assert.False(reader.MoveToNextElement());
+
+            // Chunks are read until none is left.
+            stream.Position = 0;
+            reader = new ExtensibleBinaryStreamReader(stream);
+            Assert.True(reader.MoveToNextElement(3));
+            Assert.True(reader.MoveToNextContent());
+            int total = 0, read;
+            while ((read = reader.ReadContentAsBytesChunk(ref chunk)) > 0) total += read;
+            Assert.Equal(5, total);
             Assert.True(reader.MoveToNextElement(4));
             Assert.True(reader.MoveToNextContent());
             Assert.Equal(44, reader.ReadContentAsInt32());

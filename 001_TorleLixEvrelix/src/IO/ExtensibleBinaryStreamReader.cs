@@ -124,6 +124,8 @@ namespace TorleLix.Evrelix.IO
 
         public void Dispose()
         {
+            // Disposing closes the stream, as Close does.
+            Close();
             GC.SuppressFinalize(this);
         }
 
@@ -131,7 +133,7 @@ namespace TorleLix.Evrelix.IO
         {
             _dataBuffer = null;
             _isDisposed = true;
-            _nodeStack.Clear();
+            _nodeStack?.Clear();
             _nodeStack = null;
         }
 
@@ -440,8 +442,10 @@ namespace TorleLix.Evrelix.IO
                  _dataType == ExtensibleBinaryStreamData.ExtensibleBinaryStream ||
                  _dataType == ExtensibleBinaryStreamData.ExtensibleBinaryStreamShort )
             {
-                _chunkLengthRead = 0;
-                return ReadContentDataLength();
+                Boolean result = ReadContentDataLength();
+                // A value without bytes holds no chunks, so Read may pass over it.
+                _chunkLengthRead = ( _dataLength > 0 ) ? 0 : -1;
+                return result;
             }
 
             if ( _dataType == ExtensibleBinaryStreamData.String ||
@@ -607,6 +611,12 @@ namespace TorleLix.Evrelix.IO
             if ( buffer.Length < 1 )
             {
                 throw new ArgumentException("buffer length is less than one byte.", "buffer");
+            }
+
+            // The value has been read to its end, or holds no chunks to read.
+            if ( _chunkLengthRead == -1 )
+            {
+                return 0;
             }
 
             Int32 result = buffer.Length;
@@ -884,6 +894,12 @@ namespace TorleLix.Evrelix.IO
             if ( buffer.Length < 1 )
             {
                 throw new ArgumentException("buffer length is less than one byte.", "buffer");
+            }
+
+            // The value has been read to its end, or holds no chunks to read.
+            if ( _chunkLengthRead == -1 )
+            {
+                return 0;
             }
 
             Int32 result = buffer.Length;
