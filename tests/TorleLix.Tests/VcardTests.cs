@@ -33,6 +33,14 @@ namespace TorleLix.Tests
             "ADR;TYPE=HOME:;;2 Side St;Shelbyville;IL;62565;USA\r\n" +
             "END:VCARD\r\n";
 
+        private const string CardShortForms =
+            "BEGIN:VCARD\r\n" +
+            "VERSION:4.0\r\n" +
+            "N:Roe\r\n" +
+            "GEO:geo:1.5,2.5\r\n" +
+            "CATEGORIES:a\\,b,c\r\n" +
+            "END:VCARD\r\n";
+
         private static void WithInvariantCulture(Action action)
         {
             CultureInfo culture = CultureInfo.CurrentCulture;
@@ -124,6 +132,25 @@ namespace TorleLix.Tests
         }
 
         [Fact]
+        public void ShortFormsAreReadAndNothingIsKeptFromTheLastCard()
+        {
+            VcardInfo info = new VcardInfo();
+            info.Import("BEGIN:VCARD\r\nUID;TYPE=uuid:1\r\nEND:VCARD\r\n");
+            Assert.Equal("uuid", info.IdFormat);
+            info.Import(CardShortForms);
+            Assert.Equal("Roe", info.NameFamily);
+            Assert.Equal(new[] { "a,b", "c" }, info.Categories);
+            Assert.Equal("", info.IdFormat);
+
+            Vcard card = new Vcard();
+            card.Import("BEGIN:VCARD\r\nUID;TYPE=uuid:1\r\nEND:VCARD\r\n");
+            card.Import(CardShortForms);
+            Assert.Equal("Roe", card.NameFamily);
+            Assert.Equal(new[] { "a,b", "c" }, card.Categories);
+            Assert.Equal("", card.IdFormat);
+        }
+
+        [Fact]
         public void XmlKeepsFlagsAndAddresses()
         {
             WithInvariantCulture(() =>
@@ -156,6 +183,28 @@ namespace TorleLix.Tests
 
             Assert.Equal("ADR;TYPE=INTL,PARCEL,POSTAL,WORK:;;;;;;", new AddressInfo().Export());
             Assert.Equal("ADR;TYPE=INTL,PARCEL,POSTAL,WORK:;;;;;;", new Address().Export());
+
+            AddressInfo addressInfo = new AddressInfo();
+            Address address = new Address();
+            foreach (Action<string> import in new Action<string>[] { addressInfo.Import, address.Import })
+            {
+                import("ADR;TYPE=HOME,WORK;ENCODING=QUOTED-PRINTABLE:;;1 Main=0D=0ASt;;;;");
+            }
+            Assert.Equal(DeliveryOptions.Home | DeliveryOptions.Work, addressInfo.DeliveryType);
+            Assert.Equal("1 Main\nSt", addressInfo.Street);
+            Assert.Equal(DeliveryOptions.Home | DeliveryOptions.Work, address.DeliveryType);
+            Assert.Equal("1 Main\nSt", address.Street);
+            addressInfo.Import("ADR:;;2 Side St;;;;");
+            address.Import("ADR:;;2 Side St;;;;");
+            Assert.Equal("2 Side St", addressInfo.Street);
+            Assert.Equal("2 Side St", address.Street);
+
+            ComponentInfo photoInfo = new ComponentInfo("PHOTO");
+            photoInfo.Import("PHOTO:http://example.org/a.jpg");
+            Assert.Equal("PHOTO", photoInfo.Name);
+            Component photo = new Component("PHOTO");
+            photo.Import("PHOTO:http://example.org/a.jpg");
+            Assert.Equal("PHOTO", photo.Name);
         }
 
         [Fact]

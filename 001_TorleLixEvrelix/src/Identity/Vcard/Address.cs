@@ -83,18 +83,20 @@ namespace TorleLix.Evrelix.Identity.Vcard
 			int startIndex = text.IndexOf("TYPE=", StringComparison.Ordinal);
 			if (startIndex == -1)
 			{
-				// With no ';', IndexOf returns -1 and the scan starts at index 0. "ADR:..." then
-				// yields the single parameter "ADR", which matches nothing. Both branches throw
-				// ArgumentOutOfRangeException from Substring when no ':' follows.
-				startIndex = text.IndexOf(";", StringComparison.Ordinal);
+				// Only a ';' before the first ':' starts parameters. With none, IndexOf returns -1
+				// and the scan starts at index 0, so "ADR:..." yields the single parameter "ADR",
+				// which matches nothing. Both branches throw ArgumentOutOfRangeException from
+				// Substring when no ':' follows.
+				startIndex = text.IndexOf(";", 0, System.Math.Max(text.IndexOf(':'), 0), StringComparison.Ordinal);
 				string temp = text.Substring(startIndex + 1, text.IndexOf(':', startIndex + 1) - (startIndex + 1));
 				property = temp.Split(';');
 			}
 			else
 			{
-				// The offset 5 skips the length of "TYPE=".
+				// The offset 5 skips the length of "TYPE=". Parameters that follow the types after
+				// a ';' are split off as well.
 				string temp = text.Substring(startIndex + 5, text.IndexOf(':', startIndex + 5) - (startIndex + 5));
-				property = temp.Split(',');
+				property = temp.Split(',', ';');
 			}
 
 			foreach (string para in property)

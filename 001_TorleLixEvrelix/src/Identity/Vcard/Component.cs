@@ -109,8 +109,9 @@ namespace TorleLix.Evrelix.Identity.Vcard
 
 			// Text matching neither form leaves the type Unknown with empty data.
 			Clear();
-			// The text must contain a semicolon, or Substring gets -1 and throws.
-			_name = text.Substring(0, text.IndexOf(";", StringComparison.Ordinal));
+			// The name ends at the first semicolon, or at the colon of a line without parameters;
+			// text with neither makes Substring get -1 and throw.
+			_name = text.Substring(0, text.IndexOfAny(new[] { ';', ':' }));
 
 			// The encoding parameter is recognised only directly after the name's semicolon.
 			if ((text.IndexOf("ENCODING=b", StringComparison.Ordinal) == _name.Length + 1) || (text.IndexOf("ENCODING=B", StringComparison.Ordinal) == _name.Length + 1))

@@ -860,6 +860,7 @@ namespace TorleLix.Evrelix.Identity.Vcard
             _geoLongitude = 0;
 
             _id = string.Empty;
+            _idFormat = string.Empty;
 
             _kind = BodyKind.Individual;
 
@@ -1519,13 +1520,14 @@ namespace TorleLix.Evrelix.Identity.Vcard
 
                     if (input.StartsWith("CATEGORIES:", StringComparison.Ordinal))
                     {
-                        // Splitting on ',' always yields at least one entry. An empty list after
-                        // the colon therefore still adds one empty-string category.
-                        string[] cats = input.Substring(11).Split(new char[] { ',' });
+                        // Splitting on each ',' without an escaping backslash always yields at least
+                        // one entry. An empty list after the colon therefore still adds one
+                        // empty-string category. The escapes Export wrote are decoded.
+                        string[] cats = System.Text.RegularExpressions.Regex.Split(input.Substring(11), @"(?<!\\),");
 
                         foreach (string cat in cats)
                         {
-                            this._categories.Add(cat);
+                            this._categories.Add(Vcard.DecodeText(cat, false));
                         }
                     }
 
@@ -1572,10 +1574,9 @@ namespace TorleLix.Evrelix.Identity.Vcard
 
                     if (input.StartsWith("GEO:", StringComparison.Ordinal))
                     {
-                        // Both parts are required. A line with no ';' leaves only one entry, and
-                        // g[1] then throws IndexOutOfRangeException. Export and this parse both
-                        // use the current culture, unlike the XML path, which uses the invariant
-                        // culture.
+                        // A line with no ';' leaves only one entry, and the longitude is then 0.
+                        // Export and this parse both use the current culture, unlike the XML
+                        // path, which uses the invariant culture.
                         string[] g = input.Substring(4).Split(new char[] { ';' });
 
                         if (!float.TryParse(g[0], out this._geoLatitude))
@@ -1583,7 +1584,7 @@ namespace TorleLix.Evrelix.Identity.Vcard
                             this._geoLatitude = 0;
                         }
 
-                        if (!float.TryParse(g[1], out this._geoLongitude))
+                        if (g.Length < 2 || !float.TryParse(g[1], out this._geoLongitude))
                         {
                             this._geoLongitude = 0;
                         }
@@ -1643,15 +1644,19 @@ namespace TorleLix.Evrelix.Identity.Vcard
                         this._logo.Import(input);
                     }
 
-                    // Field positions match Export: family;given;additional;prefixes;suffixes. At
-                    // least one ';' is required, since names[1] is read unconditionally. Only the
-                    // honorific parts are decoded, matching the parts Export encodes.
+                    // Field positions match Export: family;given;additional;prefixes;suffixes. A
+                    // line with no ';' gives the family name alone. Only the honorific parts are
+                    // decoded, matching the parts Export encodes.
                     if (input.StartsWith("N:", StringComparison.Ordinal))
                     {
                         string[] names = input.Substring(2).Split(new char[] { ';' });
 
                         this._nameFamily = names[0];
-                        this._nameGiven = names[1];
+
+                        if (names.Length > 1)
+                        {
+                            this._nameGiven = names[1];
+                        }
 
                         if (names.Length > 2)
                         {

@@ -763,6 +763,7 @@ namespace TorleLix.Evrelix.Identity.Vcard {
             _geoLatitude = 0.0f;
             _geoLongitude = 0.0f;
             _id = String.Empty;
+            _idFormat = String.Empty;
             _kind = BodyKind.Individual;
             _labels.Clear();
             _language = String.Empty;
@@ -1278,13 +1279,13 @@ namespace TorleLix.Evrelix.Identity.Vcard {
                     if (inputLine.StartsWith("BIRTH:", StringComparison.Ordinal)) {
                         _birthPlace = DecodeText(inputLine.Substring(6), true);
                     }
-                    // Each comma-separated item becomes one category, kept as written and not
-                    // decoded. Split keeps empty entries, so "CATEGORIES:" alone adds one empty
-                    // category and "a,,b" adds three.
+                    // Each item separated by a comma that is not escaped becomes one category, and
+                    // its escapes are decoded. Split keeps empty entries, so "CATEGORIES:" alone
+                    // adds one empty category and "a,,b" adds three.
                     if (inputLine.StartsWith("CATEGORIES:", StringComparison.Ordinal)) {
-                        string[] categories = inputLine.Substring(11).Split(new char[] {','});
+                        string[] categories = System.Text.RegularExpressions.Regex.Split(inputLine.Substring(11), @"(?<!\\),");
                         foreach (string category in categories) {
-                            _categories.Add(category);
+                            _categories.Add(DecodeText(category, false));
                         }
                     }
                     if (inputLine.StartsWith("CLASS:", StringComparison.Ordinal)) {
@@ -1323,7 +1324,7 @@ namespace TorleLix.Evrelix.Identity.Vcard {
                         if (!float.TryParse(coordinates[0], out _geoLatitude)) {
                             _geoLatitude = 0.0f;
                         }
-                        if (!float.TryParse(coordinates[1], out _geoLongitude)) {
+                        if (coordinates.Length < 2 || !float.TryParse(coordinates[1], out _geoLongitude)) {
                             _geoLongitude = 0.0f;
                         }
                     }
@@ -1372,7 +1373,9 @@ namespace TorleLix.Evrelix.Identity.Vcard {
                         // decoded, matching Export, which escapes only those two.
                         string[] names = inputLine.Substring(2).Split(new char[] { ';' });
                         _nameFamily = names[0];
-                        _nameGiven = names[1];
+                        if (names.Length > 1) {
+                            _nameGiven = names[1];
+                        }
                         if (names.Length > 2) {
                             _nameAdditional = names[2];
                         }

@@ -188,18 +188,18 @@ namespace TorleLix.Evrelix.Identity.Vcard
 
       // Get the type of address.
       var index = text.IndexOf( "TYPE=", StringComparison.Ordinal );
-      // Tags come from the text between "TYPE=" and the next colon, split on commas. For
-      // "ADR;TYPE=HOME,WORK:..." this gives HOME and WORK. If no colon follows, Substring gets a
-      // negative length and throws.
+      // Tags come from the text between "TYPE=" and the next colon, split on commas and on the
+      // ';' before any further parameter. For "ADR;TYPE=HOME,WORK:..." this gives HOME and WORK.
+      // If no colon follows, Substring gets a negative length and throws.
       if ( index != -1 )
       {
         // Get the type then split.
-        tags = text.Substring( index + 5, text.IndexOf( ':', index + 5 ) - ( index + 5 ) ).Split( new[] { ',' } );
+        tags = text.Substring( index + 5, text.IndexOf( ':', index + 5 ) - ( index + 5 ) ).Split( new[] { ',', ';' } );
       }
       else
       {
-        // Get the type then split.
-        index = text.IndexOf( ";", StringComparison.Ordinal );
+        // Get the type then split. Only a ';' before the first colon starts parameters.
+        index = text.IndexOf( ";", 0, System.Math.Max( text.IndexOf( ':' ), 0 ), StringComparison.Ordinal );
         // Without "TYPE=", every ';'-separated parameter after the first semicolon is a tag. For
         // "ADR;HOME;ENCODING=QUOTED-PRINTABLE:..." this gives HOME and the encoding flag.
         tags = text.Substring( index + 1, text.IndexOf( ':', index + 1 ) - ( index + 1 ) ).Split( new[] { ';' } );

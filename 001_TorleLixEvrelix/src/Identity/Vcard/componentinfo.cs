@@ -134,7 +134,7 @@ namespace TorleLix.Evrelix.Identity.Vcard
       Clear();
 
       // Get the type.
-      _name = text.Substring( 0, text.IndexOf( ";", StringComparison.Ordinal ) );
+      _name = text.Substring( 0, text.IndexOfAny( new[] { ';', ':' } ) );
 
       // Get encoding type.
       if ( ( text.IndexOf( "ENCODING=b", StringComparison.Ordinal ) == _name.Length + 1 ) ||
