@@ -36,6 +36,14 @@ namespace TorleLix.Tests
             string xml = statistics.Serialize();
             Assert.Contains("<VowelCount>3</VowelCount>", xml);
             Assert.Contains("<Word count=\"1\">BANANA</Word>", xml);
+
+            // An apostrophe is the one symbol of no kind; calculating again counts nothing twice.
+            statistics.AnalyzeWord("Don't", true, true);
+            statistics.Calculate(false);
+            statistics.Calculate(false);
+            Assert.Equal(1, statistics.SymbolCount);
+            Assert.Equal(11, statistics.CharacterCount);
+            Assert.Equal(2, statistics.SingleWordsCount);
         }
 
         [Fact]
@@ -95,6 +103,10 @@ namespace TorleLix.Tests
             SortedAttributeDictionary read = new SortedAttributeDictionary();
             read.Deserialize(attributes.Serialize("items", string.Empty, "item", "id"), "item", "id");
             Assert.True(attributes.Equals(read));
+
+            Assert.True(new SortedAttributeDictionary().Equals(new SortedAttributeDictionary()));
+            Assert.False(attributes.Equals(new SortedAttributeDictionary()));
+            Assert.False(SortedAttributeDictionary.Equals(new SortedAttributeDictionary(), attributes));
         }
 
         [Fact]

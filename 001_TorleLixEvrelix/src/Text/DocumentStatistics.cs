@@ -463,10 +463,16 @@ namespace TorleLix.Evrelix.Text
                 Index++;
             }
 
-            // This is reached only when consonants did not consume the whole word. word.Length is
-            // the full, upper-cased length, including any symbols that were ignored.
-            _symbolCount += word.Length;
-            _characterCount += word.Length;
+            // This is reached only when consonants did not consume the whole word. Only the
+            // symbols still unfilled, which no stage above has counted, are added.
+            int symbolCount = 0;
+            foreach (char symbol in symbols)
+            {
+                if (symbol != fillChar)
+                { symbolCount++; }
+            }
+            _symbolCount += symbolCount;
+            _characterCount += symbolCount;
         }
 
         /// <summary>
@@ -495,7 +501,9 @@ namespace TorleLix.Evrelix.Text
             _wordsPerSentence = Decimal.Divide(_wordCount, _sentenceCount);
 
             // Removing single words changes _wordDictionary permanently, so Words,
-            // WordsByFrequency, Serialize and the unique count all lose those words.
+            // WordsByFrequency, Serialize and the unique count all lose those words. The single
+            // words are counted afresh on each call.
+            _singleWordsCount = 0;
             if (ignoreSingleOccurrenceWords)
             {
                 List<char[]> singleWords = new List<char[]>();

@@ -57,16 +57,14 @@ namespace TorleLix.Evrelix.Text
 				throw new ArgumentNullException("attributes");
 			}
 
-			// An empty source returns before Clear, so copying an empty collection keeps the
-			// current members instead of emptying them.
+			// Clearing first makes the result an exact copy of the source, an empty one included;
+			// Add cannot meet a duplicate because the source keys are already unique.
+			this.Clear();
 			if(attributes.Count == 0)
 			{
 				return;
 			}
 
-			// Clearing first makes the result an exact copy of the source; Add cannot meet a
-			// duplicate because the source keys are already unique.
-			this.Clear();
 			foreach(KeyValuePair<string, string> item in attributes)
 			{
 				this.Add(item.Key, item.Value);
@@ -140,16 +138,16 @@ namespace TorleLix.Evrelix.Text
 		/// <returns>true, if <paramref name="attributes1"/> is the same as <paramref name="attributes2"/>; otherwise, false.</returns>
 		public static bool Equals(SortedAttributeDictionary attributes1, SortedAttributeDictionary attributes2)
 		{
-			// Null or empty collections throw rather than compare, so two empty collections cannot
-			// be reported equal.
+			// Null collections throw rather than compare. An empty collection equals only another
+			// empty one.
 			if(attributes1 == null)
 			{
 				throw new ArgumentNullException("attributes1");
 			}
 
-			if(attributes1.Count == 0)
+			if(attributes1.Count == 0 && attributes2 != null)
 			{
-				throw new ArgumentException("Attributes1 count is zero.");
+				return attributes2.Count == 0;
 			}
 
 			if(attributes2 == null)
@@ -159,7 +157,7 @@ namespace TorleLix.Evrelix.Text
 
 			if(attributes2.Count == 0)
 			{
-				throw new ArgumentException("attributes2 count is zero.");
+				return false;
 			}
 
 			if(attributes1.Count != attributes2.Count)
@@ -167,9 +165,8 @@ namespace TorleLix.Evrelix.Text
 				return false;
 			}
 
-			// Comparison uses the comma-joined "key=value" text, so keys or values that contain
-			// ',' or '=' can make different collections compare equal.
-			return attributes1.ToString().Equals(attributes2.ToString());
+			// The members are compared pair by pair in key order.
+			return System.Linq.Enumerable.SequenceEqual(attributes1, attributes2);
 		}
 
 		/// <summary>
@@ -261,8 +258,9 @@ namespace TorleLix.Evrelix.Text
 			{
 				// Splitting happens before unescaping, so an encoded "%3D" in a key or value
 				// survives as '=' only after the split.
+				// An empty value is kept, as ToUrlEncodedString writes it.
 				string[] pair = item.Split(new char[] { '=' });
-				if(pair.Length == 2 && !String.IsNullOrEmpty(pair[0]) && !String.IsNullOrEmpty(pair[1]))
+				if(pair.Length == 2 && !String.IsNullOrEmpty(pair[0]))
 				{
 					// A repeated key after unescaping makes Add throw ArgumentException.
 					Add(Uri.UnescapeDataString(pair[0]), Uri.UnescapeDataString(pair[1]));
@@ -283,7 +281,7 @@ namespace TorleLix.Evrelix.Text
 				throw new ArgumentException("value null or empty.");
 			}
 
-			string myKey = String.Empty;
+			string myKey = null;
 			// The scan follows key order, so when several members hold the same value only the one
 			// with the lowest key is removed.
 			foreach(KeyValuePair<string, string> item in this)
@@ -295,8 +293,7 @@ namespace TorleLix.Evrelix.Text
 				}
 			}
 
-			// A matching member whose key is empty is reported as not found and is not removed.
-			if(!String.IsNullOrEmpty(myKey))
+			if(myKey != null)
 			{
 				Remove(myKey);
 				return true;
