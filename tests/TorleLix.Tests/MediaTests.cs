@@ -39,6 +39,12 @@ namespace TorleLix.Tests
             Assert.True(fastRead.DropFrames);
             Assert.Equal(1205, fastRead.TotalFrames);
 
+            // Drop-frame numbers skip 00 and 01 at each minute but every tenth.
+            SmpteTimecode dropped = new SmpteTimecode(0, 1, 0, 2, VideoFramerate.Fps30, true);
+            Assert.Equal(1800, dropped.TotalFrames);
+            Assert.Equal("00.10.00.00", new SmpteTimecode(17982, VideoFramerate.Fps30, true).ToString());
+            Assert.Equal("01.00.00.00", new SmpteTimecode(107892, VideoFramerate.Fps30, true).ToString());
+
             SmpteTimecode converted = new SmpteTimecode(300, VideoFramerate.Fps30, false);
             converted.ConvertFramerate(VideoFramerate.Fps25);
             Assert.Equal(250, converted.TotalFrames);

@@ -478,30 +478,48 @@ namespace TorleLix.Evrelix.Media
 
 		private int ConvertToFrames()
 		{
-			return Convert.ToInt32(_frames % _framerateValue);
+			return Convert.ToInt32(ConvertToLabelFrames() % _framerateValue);
 		}
 
 		private int ConvertToHours()
 		{
 			// Hours wrap modulo 100 so they always fit two digits in text and BCD output.
-			return Convert.ToInt32(_frames / (3600 * _framerateValue) % 100);
+			return Convert.ToInt32(ConvertToLabelFrames() / (3600 * _framerateValue) % 100);
+		}
+
+		/// <summary>
+		/// Drop-frame numbering skips the first frame numbers of every minute but each tenth: two
+		/// at 30 fps, four at 60 fps. Returns the frame count as those numbers count it.
+		/// </summary>
+		private int ConvertToLabelFrames()
+		{
+			int drop = DropFramesPerMinute();
+			int tenMinutes = 600 * _framerateValue - 9 * drop;
+			return _frames + 9 * drop * (_frames / tenMinutes) + drop * ((_frames % tenMinutes - drop) / (60 * _framerateValue - drop));
 		}
 
 		private int ConvertToMinutes()
 		{
-			return Convert.ToInt32(_frames / (60 * _framerateValue) % 60);
+			return Convert.ToInt32(ConvertToLabelFrames() / (60 * _framerateValue) % 60);
 		}
 
 		private int ConvertToSeconds()
 		{
-			return Convert.ToInt32(_frames / (_framerateValue)) % 60;
+			return Convert.ToInt32(ConvertToLabelFrames() / (_framerateValue)) % 60;
 		}
 
 		private int ConvertToTotalFrames(int hours, int minutes, int seconds, int frames)
 		{
 			// Fields are not limited to their usual ranges, so 0:0:90:0 at 30 fps gives 2700, the
-			// same as 0:1:30:0.
-			return (hours * 3600 * _framerateValue) + (minutes * 60 * _framerateValue) + (seconds * _framerateValue) + frames;
+			// same as 0:1:30:0. Drop-frame numbers skipped before this minute are taken off.
+			int totalMinutes = hours * 60 + minutes;
+			return (hours * 3600 * _framerateValue) + (minutes * 60 * _framerateValue) + (seconds * _framerateValue) + frames - DropFramesPerMinute() * (totalMinutes - totalMinutes / 10);
+		}
+
+		private int DropFramesPerMinute()
+		{
+			// Only the NTSC rates 30, 60 and 120 drop frame numbers.
+			return (_dropFrames && _framerateValue % 30 == 0) ? _framerateValue / 15 : 0;
 		}
 
 		/// <summary>
