@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -7,6 +8,9 @@ using TorleLix.Evrelix.IO;
 using TorleLix.Evrelix.Media;
 using TorleLix.Evrelix.Media.X264;
 using Xunit;
+
+// WithCommaDecimals sets the culture of every thread, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace TorleLix.Tests
 {
@@ -79,6 +83,14 @@ namespace TorleLix.Tests
             Assert.True(done.Wait(TimeSpan.FromSeconds(60)), "the worker did not complete");
         }
 
+        /// <summary>Runs the action with a comma as the decimal mark on every thread.</summary>
+        private static void WithCommaDecimals(Action action)
+        {
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try { action(); }
+            finally { CultureInfo.DefaultThreadCurrentCulture = null; }
+        }
+
         private static void AssertStartsWith(string path, params byte[] magic)
         {
             Assert.True(File.Exists(path), path + " was not written");
@@ -93,6 +105,7 @@ namespace TorleLix.Tests
             X264BackgroundWorker worker = new X264BackgroundWorker("/usr/bin/x264", arguments);
             Run(handler => worker.Completed += handler, worker.Start);
             Assert.Equal(JobStatus.Completed, worker.Status);
+            Assert.Equal(100.0 * worker.FramesEncoded / worker.FrameCount, worker.ProgressPercent, 1);
             AssertStartsWith(output, 0, 0, 0, 1);
             return output;
         }
@@ -120,12 +133,19 @@ namespace TorleLix.Tests
             Run(handler => worker.Completed += handler, worker.Start);
             Assert.Equal(JobStatus.Completed, worker.Status);
             AssertStartsWith(output, (byte)'f', (byte)'L', (byte)'a', (byte)'C');
+            worker.Cancel();
+            Assert.Equal(JobStatus.Completed, worker.Status);
+
+            // A tool that cannot be started ends the job as Failed.
+            worker = new TorleLix.Evrelix.Media.Flac.FlacEncoderBackgroundWorker(PathOf("in.wav"), arguments);
+            Run(handler => worker.Completed += handler, worker.Start);
+            Assert.Equal(JobStatus.Failed, worker.Status);
         }
 
         [Fact]
         public void OggWorkersEncode()
         {
-            EncodeAudio();
+            WithCommaDecimals(() => EncodeAudio());
 
             string input = PathOf("in.wav");
             string output = PathOf("snap.ogg");
@@ -144,7 +164,7 @@ namespace TorleLix.Tests
         [Fact]
         public void X264WorkerEncodes()
         {
-            EncodeVideo(EncoderEfficiency.VeryFast);
+            WithCommaDecimals(() => EncodeVideo(EncoderEfficiency.VeryFast));
         }
 
         /// <summary>Asks mkvmerge which display size the muxed video track carries.</summary>

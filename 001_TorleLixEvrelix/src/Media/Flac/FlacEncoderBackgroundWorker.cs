@@ -97,9 +97,9 @@ namespace TorleLix.Evrelix.Media.Flac
 
         public void Cancel()
         {
-            // Does nothing before Start. Canceled is set first so later stderr lines are ignored
+            // Does nothing until the job is Active. Canceled is set first so later stderr lines are ignored
             // and worker_DoWork keeps that status.
-            if (_worker != null && _process != null)
+            if (_worker != null && _process != null && _status == JobStatus.Active)
             {
                 _status = JobStatus.Canceled;
 
@@ -108,9 +108,6 @@ namespace TorleLix.Evrelix.Media.Flac
                 _process.CancelErrorRead();
                 _process.ErrorDataReceived -= new DataReceivedEventHandler(process_ErrorDataReceived);
                 _process.Kill();
-                _process.Close();
-                _process.Dispose();
-                _process = null;
             }
         }
 
@@ -182,12 +179,12 @@ namespace TorleLix.Evrelix.Media.Flac
             if (string.IsNullOrEmpty(e.Data) || _process == null || _status == JobStatus.Canceled)
                 return;
 
-            // Reads the text between the first ':' and the first '%', so "in.wav: 42% done,
-            // ratio=0.512" gives 42. A failed parse sets the percent to 0.
+            // Reads the text between the last ':' before the first '%' and that '%', so
+            // "C:\in.wav: 42% done, ratio=0.512" gives 42. A failed parse sets the percent to 0.
             if (e.Data.Contains("%") && e.Data.Contains("ratio="))
             {
                 // [%] xxx% done ratio= x.xxx
-                int p = e.Data.IndexOf(':') + 1;
+                int p = e.Data.LastIndexOf(':', e.Data.IndexOf('%')) + 1;
                 if (p != -1)
                     int.TryParse(e.Data.Substring(p, e.Data.IndexOf('%') - p).Trim(), out _progressPercent);
 
@@ -199,19 +196,29 @@ namespace TorleLix.Evrelix.Media.Flac
         {
             // A stale output file is removed first so that the existence check after exit reflects
             // only this run.
-            if (File.Exists(_outputFilename))
-                File.Delete(_outputFilename);
+            try
+            {
+                if (File.Exists(_outputFilename))
+                    File.Delete(_outputFilename);
 
-            _process = new Process();
-            _process.StartInfo.CreateNoWindow = true;
-            _process.StartInfo.FileName = _appFilename;
-            _process.StartInfo.Arguments = _arguments;
-            _process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-            _process.StartInfo.UseShellExecute = false;
-            _process.StartInfo.RedirectStandardError = true;
-            _process.ErrorDataReceived += new DataReceivedEventHandler(process_ErrorDataReceived);
-            _process.Start();
-            _process.BeginErrorReadLine();
+                _process = new Process();
+                _process.StartInfo.CreateNoWindow = true;
+                _process.StartInfo.FileName = _appFilename;
+                _process.StartInfo.Arguments = _arguments;
+                _process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+                _process.StartInfo.UseShellExecute = false;
+                _process.StartInfo.RedirectStandardError = true;
+                _process.ErrorDataReceived += new DataReceivedEventHandler(process_ErrorDataReceived);
+                _process.Start();
+                _process.BeginErrorReadLine();
+            }
+            catch (Exception)
+            {
+                // A tool that cannot start, or an old output that cannot be removed, fails the job.
+                _status = JobStatus.Failed;
+                OnCompleted();
+                return;
+            }
 
             _status = JobStatus.Active;
             OnStarted();
@@ -222,6 +229,10 @@ namespace TorleLix.Evrelix.Media.Flac
             // never replaced.
             if (_status == JobStatus.Active)
                 _status = File.Exists(_outputFilename) ? JobStatus.Completed : JobStatus.Failed;
+
+            _process.Close();
+            _process.Dispose();
+            _process = null;
 
             OnCompleted();
         }

@@ -136,12 +136,12 @@ namespace TorleLix.Evrelix.Media.Matroska
 		#region Methods
 
 		/// <summary>
-		/// Does nothing until the process exists. Canceled is set before the kill so worker_DoWork
-		/// neither reads ExitCode from the disposed, nulled process nor overwrites the status.
+		/// Does nothing until the job is Active. Canceled is set before the kill so worker_DoWork
+		/// does not overwrite the status; worker_DoWork releases the process.
 		/// </summary>
 		public void Cancel()
 		{
-			if ((_worker != null) && (_process != null))
+			if ((_worker != null) && (_process != null) && (_status == JobStatus.Active))
 			{
 				_status = JobStatus.Canceled;
 				_worker.CancelAsync();
@@ -149,9 +149,6 @@ namespace TorleLix.Evrelix.Media.Matroska
 				_process.CancelOutputRead();
 				_process.OutputDataReceived -= new DataReceivedEventHandler(process_OutputDataReceived);
 				_process.Kill();
-				_process.Close();
-				_process.Dispose();
-				_process = null;
 			}
 		}
 
@@ -184,7 +181,7 @@ namespace TorleLix.Evrelix.Media.Matroska
 			if ((Completed != null) && (_worker != null))
 			{
 				//Workaround:
-				if (DateTime.Now.Subtract(_lastRaisedDateTime).Milliseconds < 50)
+				if (DateTime.Now.Subtract(_lastRaisedDateTime).TotalMilliseconds < 50)
 					Thread.Sleep(50);
 
 				_lastRaisedDateTime = DateTime.Now;
@@ -205,7 +202,7 @@ namespace TorleLix.Evrelix.Media.Matroska
 			if ((Progress != null) && (_worker != null))
 			{
 				//Workaround:
-				if (DateTime.Now.Subtract(_lastRaisedDateTime).Milliseconds < 50)
+				if (DateTime.Now.Subtract(_lastRaisedDateTime).TotalMilliseconds < 50)
 					Thread.Sleep(50);
 
 				_lastRaisedDateTime = DateTime.Now;
@@ -226,7 +223,7 @@ namespace TorleLix.Evrelix.Media.Matroska
 			if ((Started != null) && (_worker != null))
 			{
 				//Workaround:
-				if (DateTime.Now.Subtract(_lastRaisedDateTime).Milliseconds < 50)
+				if (DateTime.Now.Subtract(_lastRaisedDateTime).TotalMilliseconds < 50)
 					Thread.Sleep(50);
 
 				_lastRaisedDateTime = DateTime.Now;
@@ -262,22 +259,32 @@ namespace TorleLix.Evrelix.Media.Matroska
 
 		private void worker_DoWork(object sender, DoWorkEventArgs e)
 		{
-			if (File.Exists(_outputFilename))
-				File.Delete(_outputFilename);
+			try
+			{
+				if (File.Exists(_outputFilename))
+					File.Delete(_outputFilename);
 
-			_process = new Process();
-			_process.StartInfo.CreateNoWindow = true;
-			_process.StartInfo.FileName = _appFilename;
-			_process.StartInfo.Arguments = _arguments.ToString();
-			_process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-			_process.StartInfo.UseShellExecute = false;
-			// Progress is read from standard output here, unlike the Vorbis worker, which reads
-			// standard error.
-			_process.StartInfo.RedirectStandardOutput = true;
-			_process.OutputDataReceived += new DataReceivedEventHandler(process_OutputDataReceived);
+				_process = new Process();
+				_process.StartInfo.CreateNoWindow = true;
+				_process.StartInfo.FileName = _appFilename;
+				_process.StartInfo.Arguments = _arguments.ToString();
+				_process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+				_process.StartInfo.UseShellExecute = false;
+				// Progress is read from standard output here, unlike the Vorbis worker, which reads
+				// standard error.
+				_process.StartInfo.RedirectStandardOutput = true;
+				_process.OutputDataReceived += new DataReceivedEventHandler(process_OutputDataReceived);
 
-			_process.Start();
-			_process.BeginOutputReadLine();
+				_process.Start();
+				_process.BeginOutputReadLine();
+			}
+			catch (Exception)
+			{
+				// A tool that cannot start, or an old output that cannot be removed, fails the job.
+				_status = JobStatus.Failed;
+				OnCompleted();
+				return;
+			}
 
 			_status = JobStatus.Active;
 			OnStarted();
@@ -297,6 +304,10 @@ namespace TorleLix.Evrelix.Media.Matroska
 					_status = JobStatus.Completed;
 				}
 			}
+
+			_process.Close();
+			_process.Dispose();
+			_process = null;
 
 			OnCompleted();
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -89,13 +90,13 @@ namespace TorleLix.Evrelix.Media.Vorbis
 		#region Methods
 
 		/// <summary>
-		/// Does nothing until the worker thread has created the process. Status becomes Canceled
+		/// Does nothing until the job is Active. Status becomes Canceled
 		/// before the kill so worker_DoWork keeps it instead of deciding Completed or Failed, and
 		/// late stderr lines are ignored.
 		/// </summary>
 		public void Cancel()
 		{
-			if ((_worker != null) && (_process != null))
+			if ((_worker != null) && (_process != null) && (_status == JobStatus.Active))
 			{
 				_status = JobStatus.Canceled;
 				_worker.CancelAsync();
@@ -103,9 +104,6 @@ namespace TorleLix.Evrelix.Media.Vorbis
 				_process.CancelErrorRead();
 				_process.ErrorDataReceived -= new DataReceivedEventHandler(process_ErrorDataReceived);
 				_process.Kill();
-				_process.Close();
-				_process.Dispose();
-				_process = null;
 			}
 		}
 
@@ -136,7 +134,7 @@ namespace TorleLix.Evrelix.Media.Vorbis
 			if ((Completed != null) && (_worker != null))
 			{
 				//Workaround:
-				if (DateTime.Now.Subtract(_lastRaisedDateTime).Milliseconds < 50)
+				if (DateTime.Now.Subtract(_lastRaisedDateTime).TotalMilliseconds < 50)
 					Thread.Sleep(50);
 
 				_lastRaisedDateTime = DateTime.Now;
@@ -157,7 +155,7 @@ namespace TorleLix.Evrelix.Media.Vorbis
 			if ((Progress != null) && (_worker != null))
 			{
 				//Workaround:
-				if (DateTime.Now.Subtract(_lastRaisedDateTime).Milliseconds < 50)
+				if (DateTime.Now.Subtract(_lastRaisedDateTime).TotalMilliseconds < 50)
 					Thread.Sleep(50);
 
 				_lastRaisedDateTime = DateTime.Now;
@@ -178,7 +176,7 @@ namespace TorleLix.Evrelix.Media.Vorbis
 			if ((Started != null) && (_worker != null))
 			{
 				//Workaround:
-				if (DateTime.Now.Subtract(_lastRaisedDateTime).Milliseconds < 50)
+				if (DateTime.Now.Subtract(_lastRaisedDateTime).TotalMilliseconds < 50)
 					Thread.Sleep(50);
 
 				_lastRaisedDateTime = DateTime.Now;
@@ -207,7 +205,7 @@ namespace TorleLix.Evrelix.Media.Vorbis
 				{
 					// For "[ 70.4%] [ 0m06s remaining]" this gives 70.4; a failed parse sets the
 					// percentage to 0.
-					double.TryParse(e.Data.Substring(pos, e.Data.IndexOf('%') - pos).Trim(), out _progressPercent);
+					double.TryParse(e.Data.Substring(pos, e.Data.IndexOf('%') - pos).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out _progressPercent);
 				}
 
 				pos = e.Data.IndexOf('[', pos) + 1;
@@ -237,26 +235,36 @@ namespace TorleLix.Evrelix.Media.Vorbis
 			//oggenc2.exe -b 96 -o "13 - The Spell Remains (FAK).ogg" "13 - The Spell Remains (FAK).wav"
 			//oggenc2.exe -b 64 -o "13 - The Spell Remains (FAK).ogg" "13 - The Spell Remains (FAK).wav"
 
-			if (File.Exists(_outputFilename))
-				File.Delete(_outputFilename);
+			try
+			{
+				if (File.Exists(_outputFilename))
+					File.Delete(_outputFilename);
 
-			// The old output file was deleted first so the File.Exists check after exit reflects
-			// only this run.
-			_process = new Process();
-			_process.StartInfo.CreateNoWindow = true;
-			_process.StartInfo.FileName = _appFilename;
-			_process.StartInfo.Arguments = _arguments;
-			_process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-			_process.StartInfo.UseShellExecute = false;
-			// Progress lines are read from standard error, which needs UseShellExecute set to
-			// false.
-			_process.StartInfo.RedirectStandardError = true;
-			_process.ErrorDataReceived += new DataReceivedEventHandler(process_ErrorDataReceived);
+				// The old output file was deleted first so the File.Exists check after exit reflects
+				// only this run.
+				_process = new Process();
+				_process.StartInfo.CreateNoWindow = true;
+				_process.StartInfo.FileName = _appFilename;
+				_process.StartInfo.Arguments = _arguments;
+				_process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+				_process.StartInfo.UseShellExecute = false;
+				// Progress lines are read from standard error, which needs UseShellExecute set to
+				// false.
+				_process.StartInfo.RedirectStandardError = true;
+				_process.ErrorDataReceived += new DataReceivedEventHandler(process_ErrorDataReceived);
 
-			_process.Start();
-			_process.BeginErrorReadLine();
+				_process.Start();
+				_process.BeginErrorReadLine();
+			}
+			catch (Exception)
+			{
+				// A tool that cannot start, or an old output that cannot be removed, fails the job.
+				_status = JobStatus.Failed;
+				OnCompleted();
+				return;
+			}
 
-			// If Start throws, the status stays Inactive and Completed is never raised.
+			// From here the job is Active and Cancel can stop it.
 			_status = JobStatus.Active;
 			OnStarted();
 			_process.WaitForExit();
@@ -274,6 +282,10 @@ namespace TorleLix.Evrelix.Media.Vorbis
 					_status = JobStatus.Completed;
 				}
 			}
+
+			_process.Close();
+			_process.Dispose();
+			_process = null;
 
 			OnCompleted();
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using TorleLix.Evrelix.IO;
@@ -153,10 +154,10 @@ namespace TorleLix.Evrelix.Media.X264
 
         public void Cancel()
         {
-            // Does nothing before Start. Status is set to Canceled first, so the stderr handler
-            // drops late lines and worker_DoWork does not overwrite it with Completed. CancelAsync
-            // only raises a flag; Kill is what ends the run.
-            if (_worker != null && _process != null)
+            // Does nothing until the job is Active. Status is set to Canceled first, so the stderr
+            // handler drops late lines and worker_DoWork does not overwrite it with Completed.
+            // CancelAsync only raises a flag; Kill is what ends the run.
+            if (_worker != null && _process != null && _status == JobStatus.Active)
             {
                 _status = JobStatus.Canceled;
 
@@ -165,9 +166,6 @@ namespace TorleLix.Evrelix.Media.X264
                 _process.CancelErrorRead();
                 _process.ErrorDataReceived -= new DataReceivedEventHandler(process_ErrorDataReceived);
                 _process.Kill();
-                _process.Close();
-                _process.Dispose();
-                _process = null;
             }
         }
 
@@ -243,13 +241,16 @@ namespace TorleLix.Evrelix.Media.X264
                 return;
 
             // Splitting on both space and 'x' puts the width at index 2 and the height at index 3,
-            // minus its last character. Example: "avs [info]: 640x480p" gives 640 and 480.
+            // minus its last character. Example: "avs [info]: 640x480p" gives 640 and 480. A line
+            // without that token leaves both as they were.
             if (e.Data.StartsWith("avs [info]:"))
             {
                 string[] strs = e.Data.Split(' ', 'x');
-                int.TryParse(strs[2], out this._outputWidth);
-                int.TryParse(strs[3].Substring(0, strs[3].Length - 1), out this._outputHeight);
-                this._outputHeight = Convert.ToInt32(strs[3].Substring(0, strs[3].Length - 1));
+                if (strs.Length > 3 && strs[3].Length > 0)
+                {
+                    int.TryParse(strs[2], out this._outputWidth);
+                    int.TryParse(strs[3].Substring(0, strs[3].Length - 1), out this._outputHeight);
+                }
             }
 
             if (e.Data.Contains("%]") && e.Data.Contains("frames,"))
@@ -260,11 +261,11 @@ namespace TorleLix.Evrelix.Media.X264
                 // Assumes '[' is the first character: for "[95.3%]" this reads 4 characters from
                 // index 1, giving "95.3".
                 double.TryParse(strs[0].Substring(strs[0].IndexOf('[') + 1, strs[0].IndexOf('%') - 1),
-                    out _progressPercent);
+                    NumberStyles.Float, CultureInfo.InvariantCulture, out _progressPercent);
                 int.TryParse(strs[1].Substring(0, strs[1].IndexOf('/')), out _framesEncoded);
                 int.TryParse(strs[1].Substring(strs[1].IndexOf('/') + 1), out _frameCount);
-                double.TryParse(strs[3], out _framesEncodedFps);
-                double.TryParse(strs[5], out _bitrateKbs);
+                double.TryParse(strs[3], NumberStyles.Float, CultureInfo.InvariantCulture, out _framesEncodedFps);
+                double.TryParse(strs[5], NumberStyles.Float, CultureInfo.InvariantCulture, out _bitrateKbs);
 
                 // A one-digit hour ("0:00:03") is padded to "00:00:03" so that the fixed offsets
                 // 0, 3 and 6 read hours, minutes and seconds.
@@ -285,17 +286,27 @@ namespace TorleLix.Evrelix.Media.X264
 
         private void worker_DoWork(object sender, DoWorkEventArgs e)
         {
-            _process = new Process();
-            _process.StartInfo.CreateNoWindow = true;
-            _process.StartInfo.FileName = _appFilename;
-            _process.StartInfo.Arguments = _arguments;
-            _process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
-            _process.StartInfo.UseShellExecute = false;
-            // Progress lines are read from stderr. BeginErrorReadLine must come after Start.
-            _process.StartInfo.RedirectStandardError = true;
-            _process.ErrorDataReceived += new DataReceivedEventHandler(process_ErrorDataReceived);
-            _process.Start();
-            _process.BeginErrorReadLine();
+            try
+            {
+                _process = new Process();
+                _process.StartInfo.CreateNoWindow = true;
+                _process.StartInfo.FileName = _appFilename;
+                _process.StartInfo.Arguments = _arguments;
+                _process.StartInfo.WindowStyle = ProcessWindowStyle.Normal;
+                _process.StartInfo.UseShellExecute = false;
+                // Progress lines are read from stderr. BeginErrorReadLine must come after Start.
+                _process.StartInfo.RedirectStandardError = true;
+                _process.ErrorDataReceived += new DataReceivedEventHandler(process_ErrorDataReceived);
+                _process.Start();
+                _process.BeginErrorReadLine();
+            }
+            catch (Exception)
+            {
+                // A tool that cannot start fails the job.
+                _status = JobStatus.Failed;
+                OnCompleted();
+                return;
+            }
 
             _status = JobStatus.Active;
             OnStarted();
@@ -306,6 +317,10 @@ namespace TorleLix.Evrelix.Media.X264
             // Active counts as Completed; the exit code is not read.
             if (_status == JobStatus.Active)
                 _status = JobStatus.Completed;
+
+            _process.Close();
+            _process.Dispose();
+            _process = null;
 
             OnCompleted();
         }

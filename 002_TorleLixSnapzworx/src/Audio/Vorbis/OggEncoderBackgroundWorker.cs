@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 using TorleLix.Evrelix.IO;
@@ -57,9 +58,9 @@ namespace TorleLix.Snapzworx.Audio.Vorbis {
 			TorleLix.Evrelix.Media.Vorbis.Utility.GetFilenames(_arguments, ref _sourceFilename, ref _outputFilename);
 		}
 		public void				Cancel() {
-			// Does nothing before Start has created the process; after this, DoWork sees Canceled
+			// Does nothing until the job is Active; after this, DoWork sees Canceled
 			// and leaves the status alone.
-			if (_worker != null && _process != null) {
+			if (_worker != null && _process != null && _status == JobStatus.Active) {
 				_status = JobStatus.Canceled;
 				_worker.CancelAsync();
 				// Reading and the handler are detached before Kill so no further lines are parsed
@@ -67,9 +68,6 @@ namespace TorleLix.Snapzworx.Audio.Vorbis {
 				_process.CancelErrorRead();
 				_process.ErrorDataReceived	-= new DataReceivedEventHandler(process_ErrorDataReceived);
 				_process.Kill();
-				_process.Close();
-				_process.Dispose();
-				_process = null;
 			}
 		}
 		public void				Start() {
@@ -81,9 +79,8 @@ namespace TorleLix.Snapzworx.Audio.Vorbis {
 		public event EventHandler		Completed;
 		public void						OnCompleted() {
 			if (Completed != null && _worker != null) {
-				// Milliseconds is only the millisecond part of the interval, so a gap of 1.02 s
-				// reads as 20 and still sleeps.
-				if ((DateTime.Now.Subtract(_lastRaisedDateTime)).Milliseconds < 50) {
+				// Sleeps only when the previous event was raised under 50 ms ago.
+				if ((DateTime.Now.Subtract(_lastRaisedDateTime)).TotalMilliseconds < 50) {
 					Thread.Sleep(50);
 				}
 				_lastRaisedDateTime = DateTime.Now;
@@ -95,7 +92,7 @@ namespace TorleLix.Snapzworx.Audio.Vorbis {
 			if (Progress != null && _worker != null) {
 				// Keeps at least about 50 ms between raised events; the sleep runs on the caller's
 				// thread, which is the worker or the stream reader.
-				if ((DateTime.Now.Subtract(_lastRaisedDateTime)).Milliseconds < 50) {
+				if ((DateTime.Now.Subtract(_lastRaisedDateTime)).TotalMilliseconds < 50) {
 					Thread.Sleep(50);
 				}
 				_lastRaisedDateTime = DateTime.Now;
@@ -105,7 +102,7 @@ namespace TorleLix.Snapzworx.Audio.Vorbis {
 		public event EventHandler		Started;
 		public void						OnStarted() {
 			if (Started != null && _worker != null) {
-				if ((DateTime.Now.Subtract(_lastRaisedDateTime)).Milliseconds < 50) {
+				if ((DateTime.Now.Subtract(_lastRaisedDateTime)).TotalMilliseconds < 50) {
 					Thread.Sleep(50);
 				}
 				_lastRaisedDateTime = DateTime.Now;
@@ -124,7 +121,7 @@ namespace TorleLix.Snapzworx.Audio.Vorbis {
 				int	start		= (e.Data.IndexOf('[') + 1);
 				if (start != -1) {
 					// A failed parse sets the percent to 0 rather than keeping the last value.
-					double.TryParse(e.Data.Substring(start, e.Data.IndexOf('%') - start).Trim(), out _progressPercent);
+					double.TryParse(e.Data.Substring(start, e.Data.IndexOf('%') - start).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out _progressPercent);
 				}
 				start = (e.Data.IndexOf('[', start) + 1);
 				if (start != -1) {
@@ -143,22 +140,29 @@ namespace TorleLix.Snapzworx.Audio.Vorbis {
 		private void			worker_DoWork(object sender, DoWorkEventArgs e) {
 			// A leftover output file is removed first so its presence after exit can be taken as
 			// success.
-			if (File.Exists(_outputFilename)) {
-				File.Delete(_outputFilename);
+			try {
+				if (File.Exists(_outputFilename)) {
+					File.Delete(_outputFilename);
+				}
+				_process							= new Process();
+				_process.StartInfo.CreateNoWindow	= true;
+				_process.StartInfo.FileName			= _appFilename;
+				_process.StartInfo.Arguments		= _arguments;
+				_process.StartInfo.WindowStyle		= ProcessWindowStyle.Normal;
+				_process.StartInfo.UseShellExecute	= false;
+				_process.StartInfo.RedirectStandardError
+													= true;
+				_process.ErrorDataReceived		+= new DataReceivedEventHandler(process_ErrorDataReceived);
+				_process.Start();
+				_process.BeginErrorReadLine();
 			}
-			_process							= new Process();
-			_process.StartInfo.CreateNoWindow	= true;
-			_process.StartInfo.FileName			= _appFilename;
-			_process.StartInfo.Arguments		= _arguments;
-			_process.StartInfo.WindowStyle		= ProcessWindowStyle.Normal;
-			_process.StartInfo.UseShellExecute	= false;
-			_process.StartInfo.RedirectStandardError
-												= true;
-			_process.ErrorDataReceived		+= new DataReceivedEventHandler(process_ErrorDataReceived);
-			_process.Start();
-			_process.BeginErrorReadLine();
-			// Status is set only after Start returns; a failed Start throws before any event is
-			// raised.
+			catch (Exception) {
+				// A tool that cannot start, or an old output that cannot be removed, fails the job.
+				_status = JobStatus.Failed;
+				OnCompleted();
+				return;
+			}
+			// Status is set only after Start returns; Cancel acts from then on.
 			_status	= JobStatus.Active;
 			OnStarted();
 			_process.WaitForExit();
@@ -171,6 +175,10 @@ namespace TorleLix.Snapzworx.Audio.Vorbis {
 					_status	= JobStatus.Completed;
 				}
 			}
+			_process.Close();
+			_process.Dispose();
+			_process = null;
+
 			OnCompleted();
 		}
 	}

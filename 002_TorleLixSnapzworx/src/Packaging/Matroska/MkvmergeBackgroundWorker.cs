@@ -102,7 +102,7 @@ namespace TorleLix.Snapzworx.Packaging.Matroska {
 			}
 		}
 		public void					Cancel() {
-			if (_worker != null && _process != null) {
+			if (_worker != null && _process != null && _status == JobStatus.Active) {
 				_status = JobStatus.Canceled;
 				_worker.CancelAsync();
 				// Output reading is stopped and the handler removed before Kill so no line is
@@ -110,9 +110,6 @@ namespace TorleLix.Snapzworx.Packaging.Matroska {
 				_process.CancelOutputRead();
 				_process.OutputDataReceived	-= new DataReceivedEventHandler(process_OutputDataReceived);
 				_process.Kill();
-				_process.Close();
-				_process.Dispose();
-				_process = null;
 			}
 		}
 		public void					Start() {
@@ -124,9 +121,8 @@ namespace TorleLix.Snapzworx.Packaging.Matroska {
 		public event EventHandler		Completed;
 		public void						OnCompleted() {
 			if (Completed != null && _worker != null) {
-				// Milliseconds is only the sub-second part of the gap, so events 1.02 s apart
-				// still cause a 50 ms sleep.
-				if ((DateTime.Now.Subtract(_lastRaisedDateTime)).Milliseconds < 50) {
+				// Sleeps only when the previous event was raised under 50 ms ago.
+				if ((DateTime.Now.Subtract(_lastRaisedDateTime)).TotalMilliseconds < 50) {
 					Thread.Sleep(50);
 				}
 				_lastRaisedDateTime = DateTime.Now;
@@ -136,7 +132,7 @@ namespace TorleLix.Snapzworx.Packaging.Matroska {
 		public event EventHandler		Progress;
 		public void						OnProgress() {
 			if (Progress != null && _worker != null) {
-				if ((DateTime.Now.Subtract(_lastRaisedDateTime)).Milliseconds < 50) {
+				if ((DateTime.Now.Subtract(_lastRaisedDateTime)).TotalMilliseconds < 50) {
 					Thread.Sleep(50);
 				}
 				_lastRaisedDateTime = DateTime.Now;
@@ -146,7 +142,7 @@ namespace TorleLix.Snapzworx.Packaging.Matroska {
 		public event EventHandler		Started;
 		public void						OnStarted() {
 			if (Started != null && _worker != null) {
-				if ((DateTime.Now.Subtract(_lastRaisedDateTime)).Milliseconds < 50) {
+				if ((DateTime.Now.Subtract(_lastRaisedDateTime)).TotalMilliseconds < 50) {
 					Thread.Sleep(50);
 				}
 				_lastRaisedDateTime = DateTime.Now;
@@ -168,20 +164,28 @@ namespace TorleLix.Snapzworx.Packaging.Matroska {
 		}
 		private void			worker_DoWork(object sender, DoWorkEventArgs e) {
 			// Stale output is deleted so its existence after exit marks a produced file.
-			if (File.Exists(_outputFilename)) {
-				File.Delete(_outputFilename);
+			try {
+				if (File.Exists(_outputFilename)) {
+					File.Delete(_outputFilename);
+				}
+				_process								= new Process();
+				_process.StartInfo.CreateNoWindow		= true;
+				_process.StartInfo.FileName				= _appFilename;
+				_process.StartInfo.Arguments			= _arguments.ToString();
+				_process.StartInfo.WindowStyle			= ProcessWindowStyle.Normal;
+				_process.StartInfo.UseShellExecute		= false;
+				_process.StartInfo.RedirectStandardOutput
+														= true;
+				_process.OutputDataReceived		+= new DataReceivedEventHandler(process_OutputDataReceived);
+				_process.Start();
+				_process.BeginOutputReadLine();
 			}
-			_process								= new Process();
-			_process.StartInfo.CreateNoWindow		= true;
-			_process.StartInfo.FileName				= _appFilename;
-			_process.StartInfo.Arguments			= _arguments.ToString();
-			_process.StartInfo.WindowStyle			= ProcessWindowStyle.Normal;
-			_process.StartInfo.UseShellExecute		= false;
-			_process.StartInfo.RedirectStandardOutput
-													= true;
-			_process.OutputDataReceived		+= new DataReceivedEventHandler(process_OutputDataReceived);
-			_process.Start();
-			_process.BeginOutputReadLine();
+			catch (Exception) {
+				// A tool that cannot start, or an old output that cannot be removed, fails the job.
+				_status = JobStatus.Failed;
+				OnCompleted();
+				return;
+			}
 			_status	= JobStatus.Active;
 			OnStarted();
 			_process.WaitForExit();
@@ -195,6 +199,10 @@ namespace TorleLix.Snapzworx.Packaging.Matroska {
 					_status	= JobStatus.Completed;
 				}
 			}
+			_process.Close();
+			_process.Dispose();
+			_process = null;
+
 			OnCompleted();
 		}
 	}
