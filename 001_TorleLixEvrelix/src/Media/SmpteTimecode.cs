@@ -177,8 +177,7 @@ namespace TorleLix.Evrelix.Media
 			_framerate = framerate;
 			_framerateValue = Convert.ToInt32(Utility.ConvertVideoFramerateToValue(_framerate, _dropFrames));
 
-			// The product is evaluated in unchecked int arithmetic, so an overflowed total can
-			// wrap to any value before these checks.
+			// ConvertToTotalFrames refuses a total beyond int, so the first check can never be true.
 			int totalFrames = ConvertToTotalFrames(hours, minutes, seconds, frames);
 			if(totalFrames < Int32.MinValue || totalFrames > Int32.MaxValue)
 			{
@@ -463,9 +462,8 @@ namespace TorleLix.Evrelix.Media
 		/// <remarks>Conversion is preformed by multiplying the total number of frames by the ratio of the new frame rate with the old frame rate.</remarks>
 		public void ConvertFramerate(VideoFramerate value)
 		{
-			// Counts at or below one second of frames keep their frame count unchanged; only the
-			// rate changes.
-			if(_frames > _framerateValue)
+			// Every count is scaled; zero stays zero.
+			if(_frames > 0)
 			{
 				// For example 300 frames from 30 to 25 fps gives floor(300 * 25 / 30) = 250; the
 				// result is not checked against the maximum.
@@ -511,9 +509,16 @@ namespace TorleLix.Evrelix.Media
 		private int ConvertToTotalFrames(int hours, int minutes, int seconds, int frames)
 		{
 			// Fields are not limited to their usual ranges, so 0:0:90:0 at 30 fps gives 2700, the
-			// same as 0:1:30:0. Drop-frame numbers skipped before this minute are taken off.
-			int totalMinutes = hours * 60 + minutes;
-			return (hours * 3600 * _framerateValue) + (minutes * 60 * _framerateValue) + (seconds * _framerateValue) + frames - DropFramesPerMinute() * (totalMinutes - totalMinutes / 10);
+			// same as 0:1:30:0. Drop-frame numbers skipped before this minute are taken off. The sum
+			// is taken in long, so large inputs are refused instead of wrapping.
+			long totalMinutes = (long)hours * 60 + minutes;
+			long totalFrames = ((long)hours * 3600 * _framerateValue) + ((long)minutes * 60 * _framerateValue) + ((long)seconds * _framerateValue) + frames - DropFramesPerMinute() * (totalMinutes - totalMinutes / 10);
+			if(totalFrames > Int32.MaxValue)
+			{
+				throw new ArgumentOutOfRangeException("total frames", "Overflow - result too long.");
+			}
+
+			return (int)totalFrames;
 		}
 
 		private int DropFramesPerMinute()

@@ -136,8 +136,8 @@ namespace TorleLix.Evrelix.Media {
 
 			int totalMilliseconds = ConvertToTotalMilliseconds(hours, minutes, seconds, milliseconds);
 
-			// Both sides compare an int to its own limits, so this can never be true; overflow in
-			// the sum wraps to a negative value and is caught by the next check instead.
+			// Both sides compare an int to its own limits, so this can never be true; an overflowing
+			// sum is refused by ConvertToTotalMilliseconds instead.
 			if (totalMilliseconds < int.MinValue || totalMilliseconds > int.MaxValue) { throw new ArgumentOutOfRangeException("total milliseconds", "Overflow - result too long."); }
 
 			if (totalMilliseconds < 0) { throw new ArgumentException("total milliseconds is less than '00:00:00:00'"); }
@@ -266,9 +266,10 @@ namespace TorleLix.Evrelix.Media {
 		/// </summary>
 		private int ConvertToTotalMilliseconds(int hours, int minutes, int seconds, int milliseconds)
 		{
-			// Large inputs can overflow int and wrap to negative; callers rely on the negative
-			// check that follows.
-			return (hours * (60 * 1000 * 60)) + (minutes * (60 * 1000)) + (seconds * 1000) + milliseconds;
+			// The sum is taken in long, so large inputs are refused instead of wrapping.
+			long totalMilliseconds = ((long)hours * (60 * 1000 * 60)) + ((long)minutes * (60 * 1000)) + ((long)seconds * 1000) + milliseconds;
+			if (totalMilliseconds > int.MaxValue) { throw new ArgumentOutOfRangeException("total milliseconds", "Overflow - result too long."); }
+			return (int)totalMilliseconds;
 		}
 
 		/// <summary>

@@ -8,7 +8,7 @@ namespace TorleLix.Snapzworx.Audio {
 		    _riffChunkSize,
 		    _riffFormat = 1163280727,
 		    _fmtSubchunk1Id = 544501094,
-		    _fmtSubchunk1Size = 10,
+		    _fmtSubchunk1Size = 16,
 		    _dataSubchunk2Size,
 		    _dataSubchunk2Id = 1635017060;
 		short 	
@@ -16,9 +16,9 @@ namespace TorleLix.Snapzworx.Audio {
 		    _fmtChannelCount = 2;
 		int
 		    _fmtSampleRate = 48000,
-		    _fmtByteRate = 6000;
+		    _fmtByteRate = 192000;
 		short
 		    _fmtBlockAlign = 4,
-		    _fmtBitsPerSample = 10;
+		    _fmtBitsPerSample = 16;
 	}
 }
