@@ -97,8 +97,8 @@ namespace TorleLix.Evrelix.Media.Flac
 
         public void Cancel()
         {
-            // Does nothing until the job is Active. Canceled is set first so later stderr lines are ignored
-            // and worker_DoWork keeps that status.
+            // Does nothing until the job is Active. Canceled is set first so later stderr lines are
+            // ignored and worker_DoWork keeps that status.
             if (_worker != null && _process != null && _status == JobStatus.Active)
             {
                 _status = JobStatus.Canceled;
