@@ -202,9 +202,11 @@ namespace TorleLix.Tests
             ComponentInfo photoInfo = new ComponentInfo("PHOTO");
             photoInfo.Import("PHOTO:http://example.org/a.jpg");
             Assert.Equal("PHOTO", photoInfo.Name);
+            Assert.Equal("PHOTO;VALUE=uri:http://example.org/a.jpg", photoInfo.Export());
             Component photo = new Component("PHOTO");
             photo.Import("PHOTO:http://example.org/a.jpg");
             Assert.Equal("PHOTO", photo.Name);
+            Assert.Equal("PHOTO;VALUE=uri:http://example.org/a.jpg", photo.Export());
         }
 
         [Fact]

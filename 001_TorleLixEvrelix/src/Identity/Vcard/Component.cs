@@ -107,11 +107,18 @@ namespace TorleLix.Evrelix.Identity.Vcard
 				throw new ArgumentException("text is null or empty.");
 			}
 
-			// Text matching neither form leaves the type Unknown with empty data.
+			// Parameters matching neither form leave the type Unknown with empty data.
 			Clear();
 			// The name ends at the first semicolon, or at the colon of a line without parameters;
 			// text with neither makes Substring get -1 and throw.
 			_name = text.Substring(0, text.IndexOfAny(new[] { ';', ':' }));
+
+			// A line without parameters holds a URI, as in "LOGO:http://example.org/a.png".
+			if (text[_name.Length] == ':')
+			{
+				_contentType = ComponentContent.Uri;
+				_contentData = text.Substring(_name.Length + 1);
+			}
 
 			// The encoding parameter is recognised only directly after the name's semicolon.
 			if ((text.IndexOf("ENCODING=b", StringComparison.Ordinal) == _name.Length + 1) || (text.IndexOf("ENCODING=B", StringComparison.Ordinal) == _name.Length + 1))

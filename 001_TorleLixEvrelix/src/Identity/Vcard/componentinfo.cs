@@ -76,7 +76,7 @@ namespace TorleLix.Evrelix.Identity.Vcard
     public string Name
     {
       // The name is set once by the constructor and is overwritten by Import with the text before
-      // the first semicolon.
+      // the first semicolon or colon.
       get { return _name; }
     }
 
@@ -135,6 +135,13 @@ namespace TorleLix.Evrelix.Identity.Vcard
 
       // Get the type.
       _name = text.Substring( 0, text.IndexOfAny( new[] { ';', ':' } ) );
+
+      // A line without parameters holds a URI, as in "LOGO:http://example.org/a.png".
+      if ( text[_name.Length] == ':' )
+      {
+        _contentType = ComponentContent.Uri;
+        _contentData = text.Substring( _name.Length + 1 );
+      }
 
       // Get encoding type.
       if ( ( text.IndexOf( "ENCODING=b", StringComparison.Ordinal ) == _name.Length + 1 ) ||
