@@ -42,6 +42,7 @@ namespace TorleLix.Tests
             Assert.Equal(200, reader.ReadContentAsInt32());
             Assert.True(reader.Read());
             Assert.Equal(ExtensibleBinaryStreamNode.Content, reader.NodeType);
+            Assert.Throws<ArgumentException>(() => reader.ReadContentAsString());
             Assert.Equal(7, reader.ReadContentAsInt32());
             Assert.True(reader.Read());
             Assert.Equal(ExtensibleBinaryStreamNode.ElementEnd, reader.NodeType);

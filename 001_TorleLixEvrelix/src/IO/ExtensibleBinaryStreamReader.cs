@@ -487,7 +487,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.Boolean )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -508,7 +508,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.Byte )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -529,7 +529,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  ( _dataType != ExtensibleBinaryStreamData.Bytes &&
                    _dataType != ExtensibleBinaryStreamData.BytesShort ) )
             {
@@ -560,7 +560,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  ( _dataType != ExtensibleBinaryStreamData.Bytes &&
                    _dataType != ExtensibleBinaryStreamData.BytesShort ) )
             {
@@ -596,7 +596,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  ( _dataType != ExtensibleBinaryStreamData.Bytes &&
                    _dataType != ExtensibleBinaryStreamData.BytesShort ) )
             {
@@ -649,7 +649,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.DateTime )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -699,7 +699,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.Decimal )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -739,7 +739,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.Double )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -789,7 +789,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.Druid )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -812,7 +812,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  ( _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStream &&
                    _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStreamShort ) )
             {
@@ -843,7 +843,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  ( _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStream &&
                    _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStreamShort ) )
             {
@@ -879,7 +879,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  ( _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStream &&
                    _dataType != ExtensibleBinaryStreamData.ExtensibleBinaryStreamShort ) )
             {
@@ -932,7 +932,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.Guid )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -957,7 +957,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.Int16 )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -987,7 +987,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.Int32 )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -1021,7 +1021,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.Int64 )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -1064,7 +1064,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.SByte )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -1085,7 +1085,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.Single )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -1121,7 +1121,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  ( _dataType != ExtensibleBinaryStreamData.String &&
                    _dataType != ExtensibleBinaryStreamData.StringShort ) )
             {
@@ -1153,7 +1153,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.UInt16 )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -1184,7 +1184,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.UInt32 )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
@@ -1219,7 +1219,7 @@ namespace TorleLix.Evrelix.IO
                 throw new ObjectDisposedException("ExtensibleBinaryStreamReader");
             }
 
-            if ( _nodeType != ExtensibleBinaryStreamNode.Content &&
+            if ( ( _nodeType != ExtensibleBinaryStreamNode.Content && _nodeType != ExtensibleBinaryStreamNode.Attribute ) ||
                  _dataType != ExtensibleBinaryStreamData.UInt64 )
             {
                 throw new ArgumentException("Attempted to read the wrong data type.");
