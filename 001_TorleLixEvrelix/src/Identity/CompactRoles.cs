@@ -140,8 +140,7 @@ namespace TorleLix.Evrelix.Identity
             // UpdatePassword to change it.
             if (!_roles.ContainsKey(role))
             {
-                byte[] pwd = GeneratePasswordHash(role, password);
-                _roles.Add(role, pwd);
+                _roles.Add(role, GeneratePasswordHash(role, password));
                 added = true;
             }
 
@@ -243,17 +242,17 @@ namespace TorleLix.Evrelix.Identity
 
             // Matching keys are gathered first and removed afterwards, because removing from a
             // SortedDictionary while enumerating it throws InvalidOperationException.
-            List<string> roles = new List<string>();
+            List<string> resources = new List<string>();
             foreach (KeyValuePair<string, string> kvp in _resources)
             {
                 if (kvp.Value == role)
                 {
-                    roles.Add(kvp.Key);
+                    resources.Add(kvp.Key);
                 }
             }
-            foreach (string r in roles)
+            foreach (string resource in resources)
             {
-                _resources.Remove(r);
+                _resources.Remove(resource);
             }
 
             return true;
@@ -617,13 +616,13 @@ namespace TorleLix.Evrelix.Identity
                 return false;
             }
 
-            byte[] password = null;
+            byte[] hash = null;
             if (_roles[role] != null)
             {
                 // The stored hash bytes are copied into a new array for the new key. No rehash
                 // happens.
-                password = new byte[_roles[role].Length];
-                _roles[role].CopyTo(password, 0);
+                hash = new byte[_roles[role].Length];
+                _roles[role].CopyTo(hash, 0);
             }
 
             // Resources mapped to the role follow it to the new name.
@@ -633,7 +632,7 @@ namespace TorleLix.Evrelix.Identity
             }
 
             // The new entry is added before the old one is removed.
-            _roles.Add(newRole, password);
+            _roles.Add(newRole, hash);
             _roles.Remove(role);
 
             return true;
