@@ -79,8 +79,8 @@ namespace TorleLix.Evrelix.IO
             int skipCount = _pattern.Length;
             // This holds the pattern without its last byte. Occurrences found in it are earlier
             // copies that a shifted window could line up with.
-            var reversedFirstPattern = new byte[_pattern.Length - 1];
-            Array.Copy(_pattern, 0, reversedFirstPattern, 0, _pattern.Length - 1);
+            var patternWithoutLast = new byte[_pattern.Length - 1];
+            Array.Copy(_pattern, 0, patternWithoutLast, 0, _pattern.Length - 1);
 
             // Positions are processed right to left, so skipCount only shrinks as longer suffixes
             // are tested.
@@ -106,7 +106,7 @@ namespace TorleLix.Evrelix.IO
                     // byte followed by the suffix occurs earlier in the pattern.
                     item.Value[i] = skipCount;
 
-                    if (Utility.LastIndexOf(reversedFirstPattern, patternSuffix) > 0 || patternSuffix.Length == 0)
+                    if (Utility.LastIndexOf(patternWithoutLast, patternSuffix) > 0 || patternSuffix.Length == 0)
                     {
                         // The mismatching byte followed by the matched suffix. Its last earlier
                         // occurrence gives the smallest shift that aligns it, i - lastIndex.
@@ -116,7 +116,7 @@ namespace TorleLix.Evrelix.IO
                             testPattern[0] = item.Key;
                             Array.Copy(patternSuffix, 0, testPattern, 1, patternSuffix.Length);
                         }
-                        var lastIndex = Utility.LastIndexOf(reversedFirstPattern, testPattern);
+                        var lastIndex = Utility.LastIndexOf(patternWithoutLast, testPattern);
                         if (lastIndex >= 0)
                             item.Value[i] = i - lastIndex;
                     }

@@ -72,7 +72,7 @@ namespace TorleLix.Evrelix.Text
             // build the skip table
             int skipCount = _pattern.Length;
             // This holds every character of the pattern except the last one.
-            string reversedFirstPattern = _pattern.Substring(0, _pattern.Length - 1);
+            string patternWithoutLast = _pattern.Substring(0, _pattern.Length - 1);
 
             for (int i = _pattern.Length - 1; i >= 0; i--)
             {
@@ -95,11 +95,11 @@ namespace TorleLix.Evrelix.Text
 
                     // When the suffix is empty, this only looks for an earlier copy of the
                     // character itself.
-                    if (reversedFirstPattern.LastIndexOf(patternSuffix) > 0 || patternSuffix.Length == 0)
+                    if (patternWithoutLast.LastIndexOf(patternSuffix) > 0 || patternSuffix.Length == 0)
                     {
                         // char + string concatenates into a string, so this looks up the
                         // mismatching character followed by the matched suffix.
-                        int lastIndex = reversedFirstPattern.LastIndexOf(item.Key + patternSuffix);
+                        int lastIndex = patternWithoutLast.LastIndexOf(item.Key + patternSuffix);
                         if (lastIndex >= 0)
                             item.Value[i] = i - lastIndex;
                     }
