@@ -48,8 +48,7 @@ namespace TorleLix.Evrelix.Text
 		{
 			if (String.IsNullOrEmpty(value)) throw new ArgumentException("value is null or empty.");
 
-			byte[] bytes = Convert.FromBase64String(ToBase64String(value));
-			return bytes;
+			return Convert.FromBase64String(ToBase64String(value));
 		}
 
 		/// <summary>
@@ -98,11 +97,9 @@ namespace TorleLix.Evrelix.Text
 			// bytes, which is 11 URL-safe characters. Fewer than 8 bytes throws ArgumentException.
 			// The BitConverter byte order is the machine's, so decoding expects the same
 			// endianness.
-			DateTime dateTime = DateTime.FromBinary(BitConverter.
+			return DateTime.FromBinary(BitConverter.
 				ToInt64(Convert.FromBase64String(
 					UrlSafeBase64.ToBase64String(value)), 0));
-
-			return dateTime;
 		}
 
 		/// <summary>
@@ -125,10 +122,9 @@ namespace TorleLix.Evrelix.Text
 		public static string ToString(DateTime value)
 		{
 			// ToBinary keeps the DateTime Kind, so ToDateTime returns the same Kind.
-			string id = UrlSafeBase64.FromBase64String(
+			return UrlSafeBase64.FromBase64String(
 				Convert.ToBase64String(
 					BitConverter.GetBytes(value.ToBinary())));
-			return id;
 		}
 
 		#endregion methods

@@ -265,23 +265,20 @@ namespace TorleLix.Evrelix.Text
             }
 
             StringBuilder sbResult = new StringBuilder();
-            char cCode = '0';
 
             foreach (char c in value)
             {
-                cCode = c;
-
                 // Only the space character is kept among whitespace; tabs and newlines are
                 // dropped. Every character above 127 is kept, including non-ASCII punctuation. For
                 // example, "a-b, c!" becomes "ab c". The result can be empty.
-                if ((cCode == ' ')
-                    || (cCode >= '0' && cCode <= '9')
-                    || (cCode >= 'A' && cCode <= 'Z')
-                    || (cCode >= 'a' && cCode <= 'z')
-                    || (cCode > 127))
+                if ((c == ' ')
+                    || (c >= '0' && c <= '9')
+                    || (c >= 'A' && c <= 'Z')
+                    || (c >= 'a' && c <= 'z')
+                    || (c > 127))
                 {
                     // Keep spaces, alphanumerics and all non-ASCII unicode characters.
-                    sbResult.Append(cCode);
+                    sbResult.Append(c);
                 }
             }
 
