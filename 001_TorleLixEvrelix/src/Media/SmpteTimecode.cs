@@ -328,7 +328,7 @@ namespace TorleLix.Evrelix.Media
 			get
 			{
 				// Whole hours, truncated; at 30 fps, 108000 frames gives 1.
-				return Convert.ToInt32(_frames / (3600 * _framerateValue));
+				return _frames / (3600 * _framerateValue);
 			}
 		}
 
@@ -339,7 +339,7 @@ namespace TorleLix.Evrelix.Media
 		{
 			get
 			{
-				return Convert.ToInt32(_frames / (60 * _framerateValue));
+				return _frames / (60 * _framerateValue);
 			}
 		}
 
@@ -350,7 +350,7 @@ namespace TorleLix.Evrelix.Media
 		{
 			get
 			{
-				return Convert.ToInt32(_frames / _framerateValue);
+				return _frames / _framerateValue;
 			}
 		}
 
@@ -476,13 +476,13 @@ namespace TorleLix.Evrelix.Media
 
 		private int ConvertToFrames()
 		{
-			return Convert.ToInt32(ConvertToLabelFrames() % _framerateValue);
+			return ConvertToLabelFrames() % _framerateValue;
 		}
 
 		private int ConvertToHours()
 		{
 			// Hours wrap modulo 100 so they always fit two digits in text and BCD output.
-			return Convert.ToInt32(ConvertToLabelFrames() / (3600 * _framerateValue) % 100);
+			return ConvertToLabelFrames() / (3600 * _framerateValue) % 100;
 		}
 
 		/// <summary>
@@ -498,12 +498,12 @@ namespace TorleLix.Evrelix.Media
 
 		private int ConvertToMinutes()
 		{
-			return Convert.ToInt32(ConvertToLabelFrames() / (60 * _framerateValue) % 60);
+			return ConvertToLabelFrames() / (60 * _framerateValue) % 60;
 		}
 
 		private int ConvertToSeconds()
 		{
-			return Convert.ToInt32(ConvertToLabelFrames() / (_framerateValue)) % 60;
+			return ConvertToLabelFrames() / (_framerateValue) % 60;
 		}
 
 		private int ConvertToTotalFrames(int hours, int minutes, int seconds, int frames)
@@ -645,12 +645,12 @@ namespace TorleLix.Evrelix.Media
 		{
 			byte[] buffer = new byte[4];
 			// Each field becomes two BCD digits; for example 45 minutes gives 0x45.
-			buffer[0] = Convert.ToByte((Convert.ToInt32(ConvertToHours() / 10) << 4) + ConvertToHours() % 10);
-			buffer[1] = Convert.ToByte((Convert.ToInt32(ConvertToMinutes() / 10) << 4) + ConvertToMinutes() % 10);
-			buffer[2] = Convert.ToByte((Convert.ToInt32(ConvertToSeconds() / 10) << 4) + ConvertToSeconds() % 10);
+			buffer[0] = Convert.ToByte(((ConvertToHours() / 10) << 4) + ConvertToHours() % 10);
+			buffer[1] = Convert.ToByte(((ConvertToMinutes() / 10) << 4) + ConvertToMinutes() % 10);
+			buffer[2] = Convert.ToByte(((ConvertToSeconds() / 10) << 4) + ConvertToSeconds() % 10);
 			// The frames byte carries no rate or drop-frame flags; the BCD constructor needs them
 			// passed separately.
-			buffer[3] = Convert.ToByte((Convert.ToInt32(ConvertToFrames() / 10) << 4) + ConvertToFrames() % 10);
+			buffer[3] = Convert.ToByte(((ConvertToFrames() / 10) << 4) + ConvertToFrames() % 10);
 			return buffer;
 		}
 

@@ -63,7 +63,7 @@ namespace TorleLix.Evrelix.Media {
 		/// </summary>
 		public int TotalHours
 		{
-			get { return Convert.ToInt32(_milliseconds / (60 * 1000 * 60)); }
+			get { return _milliseconds / (60 * 1000 * 60); }
 		}
 
 		/// <summary>
@@ -79,7 +79,7 @@ namespace TorleLix.Evrelix.Media {
 		/// </summary>
 		public int TotalMinutes
 		{
-			get { return Convert.ToInt32(_milliseconds / (60 * 1000)); }
+			get { return _milliseconds / (60 * 1000); }
 		}
 
 		/// <summary>
@@ -87,7 +87,7 @@ namespace TorleLix.Evrelix.Media {
 		/// </summary>
 		public int TotalSeconds
 		{
-			get { return Convert.ToInt32(_milliseconds / (1000)); }
+			get { return _milliseconds / (1000); }
 		}
 
 		#region 'Constructors' Region
@@ -112,7 +112,7 @@ namespace TorleLix.Evrelix.Media {
 
 			// The four bytes are joined low byte first; a set top bit makes the value negative,
 			// which the next check rejects.
-			_milliseconds = ((int)bytes[0] | (int)bytes[1] << 8 | (int)bytes[2] << 16 | (int)bytes[3] << 24);
+			_milliseconds = (bytes[0] | bytes[1] << 8 | bytes[2] << 16 | bytes[3] << 24);
 
 			if (_milliseconds < 0) { throw new ArgumentException("total milliseconds is less than '00:00:00:00'"); }
 
@@ -234,7 +234,7 @@ namespace TorleLix.Evrelix.Media {
 		private int ConvertToHours()
 		{
 			// Hours wrap at 100, which matches the maximum of 99 hours; TotalHours does not wrap.
-			return Convert.ToInt32(_milliseconds / (60 * 1000 * 60) % 100);
+			return _milliseconds / (60 * 1000 * 60) % 100;
 		}
 
 		/// <summary>
@@ -242,7 +242,7 @@ namespace TorleLix.Evrelix.Media {
 		/// </summary>
 		private int ConvertToMilliseconds()
 		{
-			return Convert.ToInt32(_milliseconds % 1000);
+			return _milliseconds % 1000;
 		}
 
 		/// <summary>
@@ -250,7 +250,7 @@ namespace TorleLix.Evrelix.Media {
 		/// </summary>
 		private int ConvertToMinutes()
 		{
-			return Convert.ToInt32(_milliseconds / (60 * 1000) % 60);
+			return _milliseconds / (60 * 1000) % 60;
 		}
 
 		/// <summary>
@@ -258,7 +258,7 @@ namespace TorleLix.Evrelix.Media {
 		/// </summary>
 		private int ConvertToSeconds()
 		{
-			return Convert.ToInt32(_milliseconds / (1000) % 60);
+			return _milliseconds / (1000) % 60;
 		}
 
 		/// <summary>
