@@ -458,11 +458,9 @@ namespace TorleLix.Evrelix.IO
 				// changes; a canceled scan changes nothing either.
 				if (scanOnly || _canceled) { return; }
 
-				int totalCopied = 0;
-
 				// The sum of all planned operations is the denominator for progress; for example,
 				// 3 deletes and 7 copies give 10, and after 5 steps progress is 50.
-				totalCopied = _statistics.CopyFiles + _statistics.CreateFolders + _statistics.DeleteFiles + _statistics.DeleteFolders;
+				int totalCount = _statistics.CopyFiles + _statistics.CreateFolders + _statistics.DeleteFiles + _statistics.DeleteFolders;
 
 				int totalComplete = 0;
 
@@ -512,9 +510,9 @@ namespace TorleLix.Evrelix.IO
 					}
 
 					// The guard prevents a division by zero when nothing is planned.
-					if (totalCopied > 0)
+					if (totalCount > 0)
 					{
-						_progress = Convert.ToInt32(decimal.Divide(Convert.ToDecimal(totalComplete), Convert.ToDecimal(totalCopied)) * 100);
+						_progress = Convert.ToInt32(decimal.Divide(totalComplete, totalCount) * 100);
 						OnStatusUpdated();
 					}
 				}
@@ -563,9 +561,9 @@ namespace TorleLix.Evrelix.IO
 						OnStatusUpdated();
 					}
 
-					if (totalCopied > 0)
+					if (totalCount > 0)
 					{
-						_progress = Convert.ToInt32(decimal.Divide(Convert.ToDecimal(totalComplete), Convert.ToDecimal(totalCopied)) * 100);
+						_progress = Convert.ToInt32(decimal.Divide(totalComplete, totalCount) * 100);
 						OnStatusUpdated();
 					}
 				}
@@ -614,9 +612,9 @@ namespace TorleLix.Evrelix.IO
 						OnStatusUpdated();
 					}
 
-					if (totalCopied > 0)
+					if (totalCount > 0)
 					{
-						_progress = Convert.ToInt32(decimal.Divide(Convert.ToDecimal(totalComplete), Convert.ToDecimal(totalCopied)) * 100);
+						_progress = Convert.ToInt32(decimal.Divide(totalComplete, totalCount) * 100);
 						OnStatusUpdated();
 					}
 				}
@@ -660,9 +658,9 @@ namespace TorleLix.Evrelix.IO
 						OnStatusUpdated();
 					}
 
-					if (totalCopied > 0)
+					if (totalCount > 0)
 					{
-						_progress = Convert.ToInt32(decimal.Divide(Convert.ToDecimal(totalComplete), Convert.ToDecimal(totalCopied)) * 100);
+						_progress = Convert.ToInt32(decimal.Divide(totalComplete, totalCount) * 100);
 						OnStatusUpdated();
 					}
 				}
