@@ -433,7 +433,7 @@ namespace TorleLix.Evrelix.IO
             // Next 24 bytes
             if ( _dataType == ExtensibleBinaryStreamData.Druid )
             {
-                _dataLength = 24;
+                _dataLength = Identity.Druid.Length;
                 return true;
             }
 
