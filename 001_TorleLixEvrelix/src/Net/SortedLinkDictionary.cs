@@ -42,15 +42,15 @@ namespace TorleLix.Evrelix.Net
 				throw new ArgumentException("category is null or empty.");
 			}
 
-			LinkInfo myUriInfo = new LinkInfo(uri);
-			myUriInfo.Category = category;
-			myUriInfo.CreationTime = creationTime;
-			myUriInfo.Description = description;
-			myUriInfo.ExpirationTime = expirationTime;
-			myUriInfo.LastAccessTime = lastAccessTime;
+			LinkInfo link = new LinkInfo(uri);
+			link.Category = category;
+			link.CreationTime = creationTime;
+			link.Description = description;
+			link.ExpirationTime = expirationTime;
+			link.LastAccessTime = lastAccessTime;
 			// The key is taken from the LinkInfo's Uri, which must give the same AbsoluteUri as
 			// the one checked above.
-			Add(myUriInfo.Uri.AbsoluteUri, myUriInfo);
+			Add(link.Uri.AbsoluteUri, link);
 		}
 
 		/// <summary>
@@ -113,18 +113,18 @@ namespace TorleLix.Evrelix.Net
 					{
 						// A missing "uri" attribute makes the Uri constructor throw; a missing
 						// time attribute makes XmlConvert throw.
-						LinkInfo myUriInfo = new LinkInfo(new Uri(xr.GetAttribute("uri")));
-						myUriInfo.Category = xr.GetAttribute("category");
+						LinkInfo link = new LinkInfo(new Uri(xr.GetAttribute("uri")));
+						link.Category = xr.GetAttribute("category");
 						// Times are read as UTC, matching the UTC form written by Serialize.
-						myUriInfo.CreationTime = XmlConvert.ToDateTime(xr.GetAttribute("creationTime"), XmlDateTimeSerializationMode.Utc);
-						myUriInfo.LastAccessTime = XmlConvert.ToDateTime(xr.GetAttribute("lastAccessTime"), XmlDateTimeSerializationMode.Utc);
-						myUriInfo.ExpirationTime = XmlConvert.ToDateTime(xr.GetAttribute("expirationTime"), XmlDateTimeSerializationMode.Utc);
+						link.CreationTime = XmlConvert.ToDateTime(xr.GetAttribute("creationTime"), XmlDateTimeSerializationMode.Utc);
+						link.LastAccessTime = XmlConvert.ToDateTime(xr.GetAttribute("lastAccessTime"), XmlDateTimeSerializationMode.Utc);
+						link.ExpirationTime = XmlConvert.ToDateTime(xr.GetAttribute("expirationTime"), XmlDateTimeSerializationMode.Utc);
 						// Read last because ReadString moves the reader past the element, after
 						// which its attributes are no longer available.
-						myUriInfo.Description = xr.ReadString();
+						link.Description = xr.ReadString();
 						// A repeated uri makes Add throw ArgumentException after the collection
 						// has already been cleared.
-						Add(myUriInfo.Uri.AbsoluteUri, myUriInfo);
+						Add(link.Uri.AbsoluteUri, link);
 					}
 				}
 			}
@@ -211,13 +211,13 @@ namespace TorleLix.Evrelix.Net
 
 			// A new LinkInfo replaces the stored one, so only these fields carry over and any
 			// other state on the old instance is lost.
-			LinkInfo myUriInfo = new LinkInfo(uri);
-			myUriInfo.Category = category;
-			myUriInfo.CreationTime = creationTime;
-			myUriInfo.Description = description;
-			myUriInfo.ExpirationTime = expirationTime;
-			myUriInfo.LastAccessTime = lastAccessTime;
-			this[uri.AbsoluteUri] = myUriInfo;
+			LinkInfo link = new LinkInfo(uri);
+			link.Category = category;
+			link.CreationTime = creationTime;
+			link.Description = description;
+			link.ExpirationTime = expirationTime;
+			link.LastAccessTime = lastAccessTime;
+			this[uri.AbsoluteUri] = link;
 		}
 	}
 }

@@ -130,7 +130,7 @@ namespace TorleLix.Evrelix.Net
             sw.Close();
 
             // Get response object.
-            string xmlString = string.Empty;
+            string responseText = string.Empty;
             // No exception handling here: WebException from an error status or a timeout reaches
             // the caller.
             using (HttpWebResponse srvResponse = (HttpWebResponse)webRequest.GetResponse())
@@ -138,12 +138,12 @@ namespace TorleLix.Evrelix.Net
                 if (srvResponse != null)
                 {
                     StreamReader sr = new StreamReader(srvResponse.GetResponseStream());
-                    xmlString = sr.ReadToEnd();
+                    responseText = sr.ReadToEnd();
                 }
             }
             // The whole response body is parsed as a URL-encoded name-value string. An empty body
             // leaves nvp with no entries.
-            nvp.ParseUrlEncodedString(xmlString);
+            nvp.ParseUrlEncodedString(responseText);
 
             return nvp;
         }
